@@ -1,0 +1,14 @@
+using UnityEngine;
+	
+public enum AdPos
+{
+	LEFT = 1,
+	TOP = 2,
+	RIGHT = 4,
+	BOTTOM = 8,
+	
+	CENTER_VERTICAL = 16,
+	CENTER_HORIZONTAL = 32,
+	
+	CENTER = 64
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+using System;
+	
+[Serializable]
+public enum AdProvider
+{
+	NONE, DEBUG, ADMOBMEDIATION, MOPUB
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public enum AdType
+{
+	BANNER = 1,
+	SQUARE,
+	LEADERBOARD,
+	LARGEBANNER,
+	SMARTBANNER
+}

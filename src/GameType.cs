@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public enum GameType
+{
+	Evolution = 0,
+	Survival
+}

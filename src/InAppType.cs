@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public enum InAppType
+{
+	InAppNoPayment = 0, 
+	InAppNoWantToBuy, 
+	InAppWantToBuy, 
+	InAppFailed, 
+	InAppRestored,
+	InAppRestoredFailed,
+	InAppBuyed,
+	InAppRefound
+}

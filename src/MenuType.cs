@@ -1,0 +1,5 @@
+public enum MenuType
+{
+	MainMenu = 0,
+	UpgradeMenu
+}

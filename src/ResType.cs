@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum ResType
+{
+	Res_320x480,
+	Res_480x720,
+	Res_640x960
+}
