@@ -53,7 +53,7 @@ public class EndScoreScript : MonoBehaviour {
 		SoundManager.Instance.stopMusic();
 		ManagerScript.Instance.increaseTime(time);
 		
-		if(ManagerScript.Instance.mode == GameType.Campaign && ManagerScript.Instance.level == 1)  //first Launch
+		if(ManagerScript.Instance.mode == GameType.Evolution && ManagerScript.Instance.level == 1)  //first Launch
 		{
 			PlayerPrefs.SetInt("noFirstLaunch",1);
 			PluginScript.Instance.saveBoolForCloud("noFirstLaunch",true);

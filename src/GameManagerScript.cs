@@ -426,7 +426,7 @@ public class GameManagerScript : MonoBehaviour
 					hudLayerScript.setHudShoot((BonusScript.BonusType)i, listLevelShoot[i]);
 				}
 				
-				if (listLevelShoot[i] >= 0 && i != (int)BonusScript.BonusType.FIRE)
+				if (listLevelShoot[i] >= 0 && i != (int)BonusScript.BonusType.Fire)
 					shootChanged = true;
 			}
 			
@@ -529,25 +529,25 @@ public class GameManagerScript : MonoBehaviour
 				listBonus[1] = bonusHealth;
 				listBonus[2] = bonusMini;
 				
-				if (levelUp[(int)UpgradeType.FIRE] > 0)
+				if (levelUp[(int)UpgradeType.Power_Fire] > 0)
 				{
 					listBonus[maxOffset] = bonusFire;
 					++maxOffset;
 				}
 				
-				if (levelUp[(int)UpgradeType.MISSILE] > 0)
+				if (levelUp[(int)UpgradeType.Power_Missile] > 0)
 				{
 					listBonus[maxOffset] = bonusMissile;
 					++maxOffset;
 				}
 				
-				if (levelUp[(int)UpgradeType.ARC] > 0)
+				if (levelUp[(int)UpgradeType.Power_Arc] > 0)
 				{
 					listBonus[maxOffset] = bonusArc;
 					++maxOffset;
 				}
 				
-				if (levelUp[(int)UpgradeType.BIGLASER] > 0)
+				if (levelUp[(int)UpgradeType.Power_BigLaser] > 0)
 				{
 					listBonus[maxOffset] = bonusBigLaser;
 					++maxOffset;
@@ -605,15 +605,15 @@ public class GameManagerScript : MonoBehaviour
 				switch (listObjects[index].id)
 				{
 				case "fire":
-					if (levelUp[(int)UpgradeType.FIRE] > 0)
+					if (levelUp[(int)UpgradeType.Power_Fire] > 0)
 						obj = Instantiate(bonusFire, listObjects[index].pos, Quaternion.identity) as GameObject;
 					break;
 				case "missile":
-					if (levelUp[(int)UpgradeType.MISSILE] > 0)
+					if (levelUp[(int)UpgradeType.Power_Missile] > 0)
 						obj = Instantiate(bonusMissile, listObjects[index].pos, Quaternion.identity) as GameObject;
 					break;
 				case "arc":
-					if (levelUp[(int)UpgradeType.ARC] > 0)
+					if (levelUp[(int)UpgradeType.Power_Arc] > 0)
 						obj = Instantiate(bonusArc, listObjects[index].pos, Quaternion.identity) as GameObject;
 					break;
 				case "shield":
@@ -623,7 +623,7 @@ public class GameManagerScript : MonoBehaviour
 					obj = Instantiate(bonusHealth, listObjects[index].pos, Quaternion.identity) as GameObject;
 					break;
 				case "biglaser":
-					if (levelUp[(int)UpgradeType.BIGLASER] > 0)
+					if (levelUp[(int)UpgradeType.Power_BigLaser] > 0)
 						obj = Instantiate(bonusBigLaser, listObjects[index].pos, Quaternion.identity) as GameObject;
 					break;
 				case "mini":

@@ -284,7 +284,7 @@ public class HudScript : MonoBehaviour {
     public void resetHudShoot() {
         fire.GetComponent<Renderer>().enabled = false;
         lvlPrimary.GetComponent<Renderer>().enabled = false;
-        lvlPrimary.text = 0 + "/" + GameManagerScript.Instance.levelUp[(int)UpgradeType.Fire];
+        lvlPrimary.text = 0 + "/" + GameManagerScript.Instance.levelUp[(int)UpgradeType.Power_Fire];
         lvlPrimary.Commit();
         arc.GetComponent<Renderer>().enabled = false;
         missile.GetComponent<Renderer>().enabled = false;
@@ -310,7 +310,7 @@ public class HudScript : MonoBehaviour {
                     arc.GetComponent<Renderer>().enabled = false;
                     bigLaser.GetComponent<Renderer>().enabled = false;
                     fire.GetComponent<Renderer>().enabled = true;
-                    lvlPrimary.text = level + "/" + GameManagerScript.Instance.levelUp[(int)UpgradeType.Fire];
+                    lvlPrimary.text = level + "/" + GameManagerScript.Instance.levelUp[(int)UpgradeType.Power_Fire];
                     lvlPrimary.Commit();
                     lvlPrimary.GetComponent<Renderer>().enabled = true;
                     cadrePrimary.GetComponent<Renderer>().enabled = true;
@@ -326,7 +326,7 @@ public class HudScript : MonoBehaviour {
                     fire.GetComponent<Renderer>().enabled = false;
                     bigLaser.GetComponent<Renderer>().enabled = false;
                     arc.GetComponent<Renderer>().enabled = true;
-                    lvlPrimary.text = (level + 1) + "/" + GameManagerScript.Instance.levelUp[(int)UpgradeType.Arc];
+                    lvlPrimary.text = (level + 1) + "/" + GameManagerScript.Instance.levelUp[(int)UpgradeType.Power_Arc];
                     lvlPrimary.Commit();
                     lvlPrimary.GetComponent<Renderer>().enabled = true;
                     cadrePrimary.GetComponent<Renderer>().enabled = true;
@@ -339,7 +339,7 @@ public class HudScript : MonoBehaviour {
                     cadreSecondary.GetComponent<Renderer>().enabled = false;
                 } else {
                     missile.GetComponent<Renderer>().enabled = true;
-                    lvlSecondary.text = (level + 1) + "/" + GameManagerScript.Instance.levelUp[(int)UpgradeType.Missile];
+                    lvlSecondary.text = (level + 1) + "/" + GameManagerScript.Instance.levelUp[(int)UpgradeType.Power_Missile];
                     lvlSecondary.Commit();
                     lvlSecondary.GetComponent<Renderer>().enabled = true;
                     cadreSecondary.GetComponent<Renderer>().enabled = true;
@@ -354,7 +354,7 @@ public class HudScript : MonoBehaviour {
                     fire.GetComponent<Renderer>().enabled = false;
                     arc.GetComponent<Renderer>().enabled = false;
                     bigLaser.GetComponent<Renderer>().enabled = true;
-                    lvlPrimary.text = (level + 1) + "/" + GameManagerScript.Instance.levelUp[(int)UpgradeType.Shoot];
+                    lvlPrimary.text = (level + 1) + "/" + GameManagerScript.Instance.levelUp[(int)UpgradeType.Power_BigLaser];
                     lvlPrimary.Commit();
                     lvlPrimary.GetComponent<Renderer>().enabled = true;
                     cadrePrimary.GetComponent<Renderer>().enabled = true;

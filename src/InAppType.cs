@@ -9,5 +9,7 @@ public enum InAppType
 	InAppRestored,
 	InAppRestoredFailed,
 	InAppBuyed,
-	InAppRefound
+	InAppRefound,
+	InAppPending,
+	InAppCanceled
 }

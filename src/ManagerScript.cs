@@ -94,7 +94,7 @@ public class ManagerScript : MonoBehaviour {
 	}
 
 	// Unlock an achievement
-	public void winSuccess(AchievementType ach, int percent)
+	public void winSuccess(AchievementType ach, int percent = 100)
 	{
 		if(!listAchievementsUnlocked[(int)ach])
 		{

@@ -1,0 +1,31 @@
+using UnityEngine;
+
+/*
+ * A continuous beam: while it overlaps, the player's beam damages the enemies and an enemy's
+ * beam (layer LaserEnemy) damages the ship, damage per second of contact.
+ */
+public class BigLaserScript : MonoBehaviour
+{
+	public int idShoot;
+	public float time;
+	public float damage;
+
+	void OnTriggerStay(Collider other)
+	{
+		if (GameManagerScript.Instance.pause)
+			return;
+
+		if (gameObject.layer == LayerMask.NameToLayer("LaserEnemy"))
+		{
+			ShipScript ship = other.gameObject.GetComponent<ShipScript>();
+			if (ship != null && ship.invincibleTime <= 0)
+				ship.damagePlayer(damage * GameManagerScript.Instance.getRatio().ratioDamageEnemy * Time.fixedDeltaTime);
+		}
+		else
+		{
+			EnemyScript enemy = other.gameObject.GetComponent<EnemyScript>();
+			if (enemy != null)
+				enemy.damageEnemy(damage * Time.fixedDeltaTime);
+		}
+	}
+}

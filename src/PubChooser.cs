@@ -1,0 +1,8 @@
+public class PubChooser
+{
+	public enum DeviceType
+	{
+		Phone = 0,
+		Tablet
+	}
+}
