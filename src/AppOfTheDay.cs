@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 
-public class AppOfTheDay : MonoBehaviour {
+public class AppOfTheDay : MMUSIAAppOfDayBase {
 
     public List<AppOfTheDayItem> lstIOS;
     public AppOfTheDayItem currentAppOfDayIos;

@@ -22,6 +22,7 @@ public class IOSLocalNotif : MonoBehaviour {
         for (int numJour = 0; numJour < listJour.Length; numJour++) {
             int jour = listJour[numJour];
             string txt = tableau[numJour % tableau.Length];
+            AndroidPlugin.Alerts.add(jour, txt);
         }
 
     }

@@ -194,7 +194,7 @@ public class ManagerScript : MonoBehaviour {
 		PlayerPrefs.SetInt("timePlayed", timePlayed);
 		PluginScript.Instance.saveIntForCloud("timePlayed", timePlayed);
 
-		if(timePlayed >= time*60*60*20)
+		if(timePlayed >= 60*60*20)
 		{
 			winSuccess(AchievementType.TimePlayed, 100);
 		} else

@@ -82,7 +82,7 @@ public class SelectLevelScript : MonoBehaviour {
 			levelDiffUnlocked[i] = PlayerPrefs.GetInt("diff"+i, 0);
 		}
 		
-		levelMax = 7;
+		levelMax = PlayerPrefs.GetInt("levelMax", 1);
 		
 		for(int i= 0; i < levelMax; i++){
 			listBG[i].GetComponent<Renderer>().sharedMaterial.SetFloat("_Blend", 1.0f);

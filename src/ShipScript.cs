@@ -338,7 +338,7 @@ public class ShipScript : MonoBehaviour
 	public void damagePlayer (float damage)
 	{
 	    SoundManager.Instance.vibrate();
-		life -= damage * GameManagerScript.Instance.listRatioUp.defense[GameManagerScript.Instance.levelUp[9]];
+		life -= damage * GameManagerScript.Instance.listRatioUp.defense[GameManagerScript.Instance.levelUp[5]];
 		if (life < 0) {
 			life = 0;
 		}

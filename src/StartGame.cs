@@ -1,7 +1,7 @@
 /*
  * Keeps a single StartGame instance and, on Start, shows the panel that is the parent of the first
- * MMUSIAAppOfDayBase found. Show and Hide share one static cached reference, so the search repeats
- * only until it succeeds.
+ * MMUSIAAppOfDayBase found and starts the app-of-the-day check. Show and Hide share one static
+ * cached reference, so the search repeats only until it succeeds.
  */
 using UnityEngine;
 using System.Collections;
@@ -36,6 +36,7 @@ public class StartGame : MonoBehaviour {
     void Start ()
     {
         ShowAppOfDayGameObject();
+        StartCoroutine(checkAppOfDay());
     }
 
     public void ShowAppOfDayGameObject()

@@ -105,8 +105,6 @@ public class UpgradeMenuScript : MonoBehaviour
 		nbStarTxt.Commit();
 		for(int i = 0 ; i < 10 ; i++)
 		{
-			listUp[i].ButtonPressedEvent += onUpgrade;
-			
 			levelUp[i] = PlayerPrefs.GetInt("up" + i, 0);
 			
 			if(levelUp[i] < puis.listPriceValue[i].price.Count)

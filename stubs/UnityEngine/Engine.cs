@@ -43,7 +43,7 @@ namespace UnityEngine
 			Console.Error.WriteLine(text);
 		}
 
-		public static void LoadScene(string name) => Engine.LoadScene(name);
+		public static void LoadScene(string name) => Engine.LoadFirstScene(name);
 		public static void Frame() => Engine.Frame();
 		public static void Run(float seconds)
 		{
@@ -59,6 +59,7 @@ namespace UnityEngine
 		public static void Pointer(bool down, Vector2 position) => Input.Set(down, position);
 		public static void Key(KeyCode key) => Input.Press(key);
 		public static void DefineLayer(int layer, string name) => LayerMask.names[layer] = name;
+		public static IReadOnlyDictionary<string, int> Prefs => PlayerPrefs.All;
 		/// <summary>Destroys every object, even those kept between scenes, and starts time again.</summary>
 		public static void Reset() => Engine.Reset();
 	}
@@ -369,20 +370,22 @@ namespace UnityEngine
 			EndOfFrame();
 		}
 
+		// Only the behaviours active when the pass begins take part in it.
 		static void Run(string message)
 		{
-			foreach (GameObject go in objects.ToList())
-				foreach (MonoBehaviour mb in Behaviours(go))
+			List<MonoBehaviour> active = objects.Where(go => go.activeInHierarchy).SelectMany(Behaviours)
+				.Where(mb => mb.awoken && mb.enabled && !mb.destroyed).ToList();
+			foreach (MonoBehaviour mb in active)
+			{
+				if (mb.destroyed || !mb.enabled || !mb.gameObject.activeInHierarchy) continue;
+				if (!mb.started)
 				{
-					if (mb.destroyed || !mb.awoken || !mb.enabled || !go.activeInHierarchy) continue;
-					if (!mb.started)
-					{
-						mb.started = true;
-						Invoke(mb, "Start", null);
-						if (mb.destroyed || !mb.enabled || !go.activeInHierarchy) continue;
-					}
-					Invoke(mb, message, null);
+					mb.started = true;
+					Invoke(mb, "Start", null);
+					if (mb.destroyed || !mb.enabled || !mb.gameObject.activeInHierarchy) continue;
 				}
+				Invoke(mb, message, null);
+			}
 		}
 
 		static List<Collider> Colliders() =>
@@ -437,7 +440,7 @@ namespace UnityEngine
 			if (hit != null) Deliver(hit.gameObject, "OnMouseOver", null);
 		}
 
-		static void EndOfFrame()
+		static void DestroyQueued()
 		{
 			while (destroyQueue.Count > 0)
 			{
@@ -445,6 +448,11 @@ namespace UnityEngine
 				destroyQueue.Clear();
 				foreach (Object o in list) DestroyNow(o);
 			}
+		}
+
+		static void EndOfFrame()
+		{
+			DestroyQueued();
 			foreach (AsyncOperation op in loads.ToList())
 				if (Time.time >= op.readyAt - 0.001f)
 				{
@@ -458,9 +466,16 @@ namespace UnityEngine
 				pendingScene = null;
 				LoadScene(name);
 			}
+			DestroyQueued();
 		}
 
 		// Scenes
+
+		internal static void LoadFirstScene(string name)
+		{
+			LoadScene(name);
+			DestroyQueued();
+		}
 
 		internal static void LoadScene(string name)
 		{

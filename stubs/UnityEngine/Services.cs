@@ -274,6 +274,7 @@ namespace UnityEngine
 			File.WriteAllLines(FilePath, Values.Select(p => p.Key + "=" + p.Value.ToString(CultureInfo.InvariantCulture)));
 		}
 		internal static void Reload() => values = null;
+		internal static IReadOnlyDictionary<string, int> All => Values;
 	}
 
 	public static class Resources
