@@ -1,9 +1,9 @@
 /*
  * Stand-in for the game's native Android plugin (ads, analytics, billing, game services, sign-in,
  * notifications, sharing): these services are not rebuilt. Each call prints one line; answers
- * come back on the next frame through the scene's one EventHandler, as the plugin's callbacks
- * do. Sign-in succeeds, the saved-game slot is a file in persistentDataPath, a purchase always
- * answers unpaid, and there is never an app of the day.
+ * come back through the scene's one EventHandler, on the next frame as the plugin's callbacks
+ * do (the app of the day at once). Sign-in succeeds, the saved-game slot is a file in
+ * persistentDataPath, a purchase always answers unpaid, and there is never an app of the day.
  */
 using System;
 using System.Collections.Generic;
@@ -46,10 +46,11 @@ namespace AndroidPlugin
 
 	public static class Mmusia
 	{
+		// Answers at once, while the scene that asked is still there.
 		public static void sendAppOfTheDay()
 		{
 			Host.Report("[mmusia] app of the day?");
-			EventHandler.Post(h => h.Mmusia_AppOfTheDayReady("NOAPPOFDAY"));
+			EventHandler.Instance?.Mmusia_AppOfTheDayReady("NOAPPOFDAY");
 		}
 		public static void logAppOfDayClick(string id) => Host.Report("[mmusia] app of the day click " + id);
 		public static void showPromo() => Host.Report("[mmusia] promo");
