@@ -323,6 +323,7 @@ public class UpgradeMenuScript : MonoBehaviour
 							if(nbStar < puis.listPriceValueAndroid[i].price[levelUp[i]])
 							{
 								listIcon[i].color = Color.gray;
+								listUp[i].enabled = false;
 							}
 							else
 							{
