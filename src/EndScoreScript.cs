@@ -183,7 +183,7 @@ public class EndScoreScript : MonoBehaviour {
 		PluginScript.Instance.saveIntForCloud("nbStar",nbStar);
 		
 		//Score
-		int nbNumber = 0;
+		int nbNumber = score > 0 ? 0 : 1;
 		if(score > 0)
 		{
 			for(int i = score ; i > 0 ; i/=10)
