@@ -440,24 +440,27 @@ public static class Scenes
 		return e;
 	}
 
+	// A drawn prefab with its tag, layer and collider
+	static GameObject Body(string name, string tag, int layer, float w, float h)
+	{
+		GameObject go = Host.Prefab(name);
+		go.tag = tag;
+		go.layer = layer;
+		go.AddComponent<Renderer>();
+		go.AddComponent<BoxCollider>().size = new Vector3(w, h, 1);
+		return go;
+	}
+
 	static GameObject Bonus(string name, BonusScript.BonusType type)
 	{
-		GameObject b = Host.Prefab(name);
-		b.tag = "Bonus";
-		b.layer = BonusLayer;
-		b.AddComponent<Renderer>();
-		b.AddComponent<BoxCollider>().size = new Vector3(20, 20, 1);
+		GameObject b = Body(name, "Bonus", BonusLayer, 20, 20);
 		Add<BonusScript>(b).type = type;
 		return b;
 	}
 
 	static GameObject Laser(string name, int layer, float dirY, float speed, float damage, float w, float h)
 	{
-		GameObject l = Host.Prefab(name);
-		l.tag = "Laser";
-		l.layer = layer;
-		l.AddComponent<Renderer>();
-		l.AddComponent<BoxCollider>().size = new Vector3(w, h, 1);
+		GameObject l = Body(name, "Laser", layer, w, h);
 		LaserScript s = Add<LaserScript>(l);
 		s.dir = new Vector2(0, dirY);
 		s.speed = speed;
@@ -490,11 +493,7 @@ public static class Scenes
 
 	static GameObject Enemy(string name, EnemyInfoScript info, float size, GameObject boom, GameObject explosion, GameObject aoe, GameObject laser)
 	{
-		GameObject e = Host.Prefab(name);
-		e.tag = "Enemy";
-		e.layer = EnemyLayer;
-		e.AddComponent<Renderer>();
-		e.AddComponent<BoxCollider>().size = new Vector3(size, size, 1);
+		GameObject e = Body(name, "Enemy", EnemyLayer, size, size);
 		Add<tk2dAnimatedSprite>(e);
 		EnemyScript s = Add<EnemyScript>(e);
 		s.prefabEnemyInfo = info.gameObject;

@@ -11,6 +11,13 @@ namespace RenriVan
 	 */
 	public static class MagmaJson
 	{
+		private static readonly KeyValuePair<string, object>[] words =
+		{
+			new KeyValuePair<string, object>("true", true),
+			new KeyValuePair<string, object>("false", false),
+			new KeyValuePair<string, object>("null", null)
+		};
+
 		public static object Deserialize(string json)
 		{
 			int pos = 0;
@@ -56,7 +63,7 @@ namespace RenriVan
 				return readString(s, ref pos);
 			}
 
-			foreach (KeyValuePair<string, object> word in new Dictionary<string, object> { { "true", true }, { "false", false }, { "null", null } })
+			foreach (KeyValuePair<string, object> word in words)
 			{
 				if (string.CompareOrdinal(s, pos, word.Key, 0, word.Key.Length) == 0)
 				{

@@ -12,8 +12,9 @@ public class tk2dButton : MonoBehaviour
 	// Fires on a press inside this button's collider while the button is enabled and active.
 	void Update()
 	{
+		if (!Input.GetMouseButtonDown(0) || ButtonPressedEvent == null) return;
 		Collider c = GetComponent<Collider>();
-		if (Input.GetMouseButtonDown(0) && c != null && c.bounds.Contains2D(Input.mousePosition) && ButtonPressedEvent != null)
+		if (c != null && c.bounds.Contains2D(Input.mousePosition))
 			ButtonPressedEvent(this);
 	}
 }
