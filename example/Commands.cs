@@ -1,6 +1,6 @@
 /*
- * The host's commands, one a line: tap NAME, hold X Y SECONDS, key escape, wait SECONDS, show,
- * prefs, quit. Each returns what it has to say, or null.
+ * The host's commands, one a line: tap NAME, hold X Y SECONDS, drag X1 Y1 X2 Y2 SECONDS,
+ * key escape, background, wait SECONDS, show, prefs, quit. Each returns what it has to say, or null.
  */
 using System.Globalization;
 using System.Linq;
@@ -9,7 +9,7 @@ using UnityEngine;
 
 public static class Commands
 {
-	public const string Help = "commands: tap NAME | hold X Y SECONDS | key escape | wait SECONDS | show | prefs | quit";
+	public const string Help = "commands: tap NAME | hold X Y SECONDS | drag X1 Y1 X2 Y2 SECONDS | key escape | background | wait SECONDS | show | prefs | quit";
 
 	public static string Run(string line)
 	{
@@ -27,10 +27,21 @@ public static class Commands
 			if (n.Length != 3)
 				return "hold X Y SECONDS";
 			return Hold(Number(n[0]), Number(n[1]), Number(n[2]));
+		case "drag":
+			string[] d = arg.Split(' ');
+			if (d.Length != 5)
+				return "drag X1 Y1 X2 Y2 SECONDS";
+			return Drag(new Vector2(Number(d[0]), Number(d[1])), new Vector2(Number(d[2]), Number(d[3])), Number(d[4]));
 		case "key":
 			if (arg.ToLowerInvariant() != "escape")
 				return "the only key is escape";
 			Host.Key(KeyCode.Escape);
+			Host.Frame();
+			return null;
+		case "background":
+			Host.ApplicationPause(true);
+			Host.Frame();
+			Host.ApplicationPause(false);
 			Host.Frame();
 			return null;
 		case "wait":
@@ -74,6 +85,22 @@ public static class Commands
 		Host.Pointer(true, new Vector2(x, y));
 		Host.Run(seconds);
 		Host.Pointer(false, new Vector2(x, y));
+		Host.Frame();
+		return null;
+	}
+
+	// Touches the first point, moves the touch in a straight line to the second, one step each frame, then releases it
+	public static string Drag(Vector2 from, Vector2 to, float seconds)
+	{
+		int steps = System.Math.Max(1, Mathf.RoundToInt(seconds / Time.fixedDeltaTime));
+		Host.Pointer(true, from);
+		Host.Frame();
+		for (int i = 1; i <= steps && !Host.QuitRequested; i++)
+		{
+			Host.Pointer(true, from + (to - from) * ((float)i / steps));
+			Host.Frame();
+		}
+		Host.Pointer(false, to);
 		Host.Frame();
 		return null;
 	}

@@ -3,7 +3,8 @@
  * notifications, sharing): these services are not rebuilt. Each call prints one line; answers
  * come back through the scene's one EventHandler, on the next frame as the plugin's callbacks
  * do (the app of the day at once). Sign-in succeeds, the saved-game slot is a file in
- * persistentDataPath, a purchase always answers unpaid, and there is never an app of the day.
+ * persistentDataPath, a purchase always answers unpaid, and the app of the day is the setting
+ * APP_OF_THE_DAY ("name§icon§id§url", the icon a file or a URL), or none while it is unset.
  */
 using System;
 using System.Collections.Generic;
@@ -50,7 +51,8 @@ namespace AndroidPlugin
 		public static void sendAppOfTheDay()
 		{
 			Host.Report("[mmusia] app of the day?");
-			EventHandler.Instance?.Mmusia_AppOfTheDayReady("NOAPPOFDAY");
+			string app = Environment.GetEnvironmentVariable("APP_OF_THE_DAY");
+			EventHandler.Instance?.Mmusia_AppOfTheDayReady(string.IsNullOrEmpty(app) ? "NOAPPOFDAY" : app);
 		}
 		public static void logAppOfDayClick(string id) => Host.Report("[mmusia] app of the day click " + id);
 		public static void showPromo() => Host.Report("[mmusia] promo");

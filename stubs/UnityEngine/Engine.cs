@@ -58,6 +58,10 @@ namespace UnityEngine
 		}
 		public static void Pointer(bool down, Vector2 position) => Input.Set(down, position);
 		public static void Key(KeyCode key) => Input.Press(key);
+		/// <summary>OnApplicationPause to every active object: the app leaves the screen (true) or comes back.</summary>
+		public static void ApplicationPause(bool paused) => Engine.ApplicationPause(paused);
+		/// <summary>The script execution order: lower runs earlier, 0 by default, creation order within one order.</summary>
+		public static readonly Dictionary<Type, int> ExecutionOrder = new Dictionary<Type, int>();
 		public static void DefineLayer(int layer, string name) => LayerMask.names[layer] = name;
 		public static IReadOnlyDictionary<string, int> Prefs => PlayerPrefs.All;
 		/// <summary>Destroys every object, even those kept between scenes, and starts time again.</summary>
@@ -141,6 +145,11 @@ namespace UnityEngine
 			if (go.destroyed || !go.activeInHierarchy) return;
 			foreach (MonoBehaviour mb in Behaviours(go))
 				if (mb.awoken && !mb.destroyed) Invoke(mb, name, arg);
+		}
+
+		internal static void ApplicationPause(bool paused)
+		{
+			foreach (GameObject go in objects.ToList()) Deliver(go, "OnApplicationPause", paused);
 		}
 
 		// Life cycle
@@ -370,11 +379,12 @@ namespace UnityEngine
 			EndOfFrame();
 		}
 
-		// Only the behaviours active when the pass begins take part in it.
+		// Only the behaviours active when the pass begins take part in it, in the execution order.
 		static void Run(string message)
 		{
 			List<MonoBehaviour> active = objects.Where(go => go.activeInHierarchy).SelectMany(Behaviours)
-				.Where(mb => mb.awoken && mb.enabled && !mb.destroyed).ToList();
+				.Where(mb => mb.awoken && mb.enabled && !mb.destroyed)
+				.OrderBy(mb => Host.ExecutionOrder.TryGetValue(mb.GetType(), out int order) ? order : 0).ToList();
 			foreach (MonoBehaviour mb in active)
 			{
 				if (mb.destroyed || !mb.enabled || !mb.gameObject.activeInHierarchy) continue;
