@@ -11,7 +11,7 @@ public static class Scenes
 {
 	public const int ShipLayer = 8, EnemyLayer = 9, LaserLayer = 10, LaserEnemyLayer = 11, BonusLayer = 12, NGUILayer = 13, ShieldLayer = 14;
 
-	// The project's settings: layer names and the layers that collide
+	// The project's settings: layer names, the layers that collide and the script execution order
 	static Scenes()
 	{
 		string[] names = { "Ship", "Enemy", "Laser", "LaserEnemy", "Bonus", "NGUI", "Shield" };
@@ -20,6 +20,7 @@ public static class Scenes
 		for (int a = 0; a < 32; a++)
 			for (int b = 0; b < 32; b++)
 				Physics.IgnoreLayerCollision(a, b, !Collides(a, b) && !Collides(b, a));
+		Host.ExecutionOrder[typeof(ShieldScript)] = 1; // after HudScript, whose shield bar it reads
 	}
 
 	static bool Collides(int a, int b) =>

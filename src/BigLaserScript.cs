@@ -2,7 +2,8 @@ using UnityEngine;
 
 /*
  * A continuous beam: while it overlaps, the player's beam damages the enemies and an enemy's
- * beam (layer LaserEnemy) damages the ship, damage per second of contact.
+ * beam (layer LaserEnemy) damages the ship, or wears its shield while it is up, damage per
+ * second of contact.
  */
 public class BigLaserScript : MonoBehaviour
 {
@@ -18,8 +19,14 @@ public class BigLaserScript : MonoBehaviour
 		if (gameObject.layer == LayerMask.NameToLayer("LaserEnemy"))
 		{
 			ShipScript ship = other.gameObject.GetComponent<ShipScript>();
-			if (ship != null && ship.invincibleTime <= 0)
-				ship.damagePlayer(damage * GameManagerScript.Instance.getRatio().ratioDamageEnemy * Time.fixedDeltaTime);
+			float hit = damage * GameManagerScript.Instance.getRatio().ratioDamageEnemy * Time.fixedDeltaTime;
+			if (ship != null && ship.shieldIsActive)
+			{
+				Vector3 dir = transform.rotation * -Vector3.up;
+				ship.shield.GetComponent<ShieldScript>().damage(hit, transform.position, new Vector2(dir.x, dir.y));
+			}
+			else if (ship != null && ship.invincibleTime <= 0)
+				ship.damagePlayer(hit);
 		}
 		else
 		{

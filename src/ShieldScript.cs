@@ -114,6 +114,10 @@ public class ShieldScript : MonoBehaviour
 			Shield.GetComponent<Renderer>().material.SetFloat("m_CollisionAlpha", time/maxTime);
 			LaserScript ls = other.gameObject.GetComponent<LaserScript>();
 			
+			if (!ls) {
+				return;
+			}
+			
 			damage(ls.damage * GameManagerScript.Instance.getRatio().ratioDamageEnemy, other.transform.position, ls.dir);
 			
 			Destroy(other.gameObject);

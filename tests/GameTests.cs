@@ -241,8 +241,9 @@ public class GameDamageTests
 		Play.NoErrors();
 	}
 
+	// Mend: the first ship's shield breaks once its bar is empty (HudScript runs before ShieldScript)
 	[Fact]
-	public void TheShipIsInvincibleAtFirstAndItsShieldAbsorbsTheHits()
+	public void TheShipIsInvincibleAtFirstAndItsShieldAbsorbsTheHitsUntilItBreaks()
 	{
 		Play.Game(2);
 		Play.Wait(0.5f);
@@ -257,6 +258,26 @@ public class GameDamageTests
 			Assert.Equal(1f, GamePlay.Bar("LifeBar"));
 			Assert.Equal(1 - i / 4f, GamePlay.Bar("ShieldBar"), 3);
 		}
+		Assert.False(GamePlay.Ship.GetComponent<ShipScript>().shieldIsActive);
+		GamePlay.Enemy(1, 160, 50);
+		Play.Wait(0.3f);
+		Assert.Equal(0.85f, GamePlay.Bar("LifeBar"), 3);
+		Play.NoErrors();
+	}
+
+	// Mend: an enemy beam wears the shield, without a LaserScript to throw on, and spares the hull
+	[Fact]
+	public void AnEnemyBeamWearsTheShieldAndSparesTheHull()
+	{
+		Play.Game(2);
+		Play.Wait(3.2f);
+		GamePlay.Give(GamePlay.Gms.bonusShield);
+		EnemyInfoScript boss = GamePlay.Gms.listPfBoss[0].GetComponent<EnemyScript>().prefabEnemyInfo.GetComponent<EnemyInfoScript>();
+		GameObject beam = GamePlay.Spawn(boss.listShoot[1].pfLaser, GamePlay.Pos(GamePlay.Ship) + new Vector2(0, 100));
+		beam.GetComponentInChildren<BigLaserScript>().damage = 60; // 60 x 0.5 (easy) a second against 60 shield
+		Play.Wait(1);
+		Assert.Equal(1f, GamePlay.Bar("LifeBar"));
+		Assert.Equal(0.5f, GamePlay.Bar("ShieldBar"), 1);
 		Play.NoErrors();
 	}
 
