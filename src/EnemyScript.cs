@@ -246,6 +246,10 @@ public class EnemyScript : MonoBehaviour {
 				idMvt++;
 				if(idMvt == listMvt.Count)
 				{
+					foreach(GameObject obj in listBigLaser)
+					{
+						Destroy(obj);
+					}
 					Destroy(this.gameObject);
 					if(atlas)
 					{
@@ -266,12 +270,16 @@ public class EnemyScript : MonoBehaviour {
 	
 	public void damageEnemy(float damage)
 	{
+		if(life <= 0)
+		{
+			return;
+		}
 		life -= damage * GameManagerScript.Instance.listRatioUp.attack[GameManagerScript.Instance.levelUp[9]];
 		sprite.color = Color.red;
 
 		if(enemyInfo.boss > 0)
 		{
-			int newState = 2 - Mathf.RoundToInt(life / nbLifeState);
+			int newState = 2 - Mathf.FloorToInt(life / nbLifeState);
 			if(newState < 0)
 			{
 				newState = 0;

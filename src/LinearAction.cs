@@ -54,7 +54,7 @@ public class LinearAction : IAction {
 		}
 		else if(pos.y == endPos.y)
 		{
-			isFinish = true;
+			isFinish = pos.x == endPos.x;
 		}
 		else
 		{

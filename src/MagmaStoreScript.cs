@@ -163,7 +163,7 @@ public class MagmaStoreScript : MonoBehaviour {
 
     public void Update() {
         if (isMoving) {
-            Vector2 pos = action.moveMenu(500 * Time.fixedDeltaTime * ConfigManager.Instance.MulScale.y);
+            Vector2 pos = action.moveMenu(500 * Time.deltaTime * ConfigManager.Instance.MulScale.y);
             transform.localPosition = pos;
             if (action.isFinished()) {
                 isMoving = false;

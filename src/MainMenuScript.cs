@@ -309,7 +309,7 @@ public class MainMenuScript : MonoBehaviour
 		if(isMoving) // If the menu is in a move action
 		{
 			// Calculate the new position from the old
-			Vector2 newpos = action.moveMenu( 500*ConfigManager.Instance.MulScale.y*Time.fixedDeltaTime);
+			Vector2 newpos = action.moveMenu( 500*ConfigManager.Instance.MulScale.y*Time.deltaTime);
 			// Set the new position of the transform
 			transform.localPosition = newpos;
 

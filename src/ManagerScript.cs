@@ -91,6 +91,10 @@ public class ManagerScript : MonoBehaviour {
 	{
 		string[] values = keyvalue.Split('/');
 		PlayerPrefs.SetInt(values[0], int.Parse(values[1]));
+		nbEnemiesKilled = PlayerPrefs.GetInt("nbEnemiesKilled", 0);
+		totalScore = PlayerPrefs.GetInt("totalScore", 0);
+		totalStars = PlayerPrefs.GetInt("totalStars", 0);
+		timePlayed = PlayerPrefs.GetInt("timePlayed", 0);
 	}
 
 	// Unlock an achievement
@@ -148,13 +152,16 @@ public class ManagerScript : MonoBehaviour {
 		if(totalScore >= 2000000)
 		{
 			winSuccess(AchievementType.GetTotalScore4, 100);
-		} else if(totalScore >= 200000)
+		}
+		if(totalScore >= 200000)
 		{
 			winSuccess(AchievementType.GetTotalScore3, 100);
-		} else if(totalScore >= 20000)
+		}
+		if(totalScore >= 20000)
 		{
 			winSuccess(AchievementType.GetTotalScore2, 100);
-		} else if(totalScore >= 2000)
+		}
+		if(totalScore >= 2000)
 		{
 			winSuccess(AchievementType.GetTotalScore1, 100);
 		} else

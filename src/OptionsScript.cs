@@ -130,7 +130,7 @@ public class OptionsScript : MonoBehaviour
 		if(isMoving) // If the menu is in a move action
 		{
 			// Calculate the new position from the old
-			Vector2 newpos = action.moveMenu( 500*Time.fixedDeltaTime*ConfigManager.Instance.MulScale.x);
+			Vector2 newpos = action.moveMenu( 500*Time.deltaTime*ConfigManager.Instance.MulScale.x);
 			// Set the new position of the transform
 			transform.localPosition = newpos;
 

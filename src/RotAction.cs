@@ -13,6 +13,7 @@ public class RotAction: MulLinearAction
 	public override void init(Vector2 p)
 	{
 		begPos = p;
+		listMvt.Clear();
 		calculCourbeRotation();
 		base.init(p);
 	}
@@ -56,6 +57,12 @@ public class RotAction: MulLinearAction
 			
 			cAngle += angleStep;
 			cTrans -= transStep;
+			
+			if (i == NB_PTS_MAX - 2)
+			{
+				cAngle = angle;
+				cTrans = trans;
+			}
 			
 			if (cTrans < 0.0f)
 				cTrans = 0.0f;

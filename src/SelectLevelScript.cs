@@ -243,7 +243,7 @@ public class SelectLevelScript : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		if(isMovingMenu){
-			Vector2 ttMove = action.moveMenu(500f * Time.fixedDeltaTime * ConfigManager.Instance.MulScale.x);
+			Vector2 ttMove = action.moveMenu(500f * Time.deltaTime * ConfigManager.Instance.MulScale.x);
 			transform.localPosition = ttMove;
 			if(action.isFinished()){
 				isMovingMenu = false;
@@ -289,7 +289,7 @@ public class SelectLevelScript : MonoBehaviour {
 		}
 		
 		if(isMoving){
-			Vector2 tt = action.moveMenu(500f * Time.fixedDeltaTime * ConfigManager.Instance.MulScale.y * factorSpeed );
+			Vector2 tt = action.moveMenu(500f * Time.deltaTime * ConfigManager.Instance.MulScale.y * factorSpeed );
 			listBGLevel.transform.localPosition = new Vector3(tt.x, tt.y, -1.0f);
 			if(action.isFinished()){
 				isMoving = false;

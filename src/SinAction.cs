@@ -58,7 +58,7 @@ public class SinAction: MulLinearAction
 		if (listMvt.Count > 0)
 			return;
 		
-		float angle = Vector2.Angle(Vector2.up, endPos - begPos) * Mathf.Deg2Rad;
+		float angle = Vector2.Angle(Vector2.up, endPos - begPos) * Mathf.Deg2Rad * Mathf.Sign(begPos.x - endPos.x);
 		float mag = (endPos - begPos).magnitude;
 		Vector2 pt = begPos;
 		LinearAction mvt;
@@ -74,6 +74,9 @@ public class SinAction: MulLinearAction
 			
 			listMvt.Add(mvt);
 			t += step;
+			
+			if (i == NB_PTS_MAX - 2)
+				t = 1.0f;
 		}
 		return;
 	}

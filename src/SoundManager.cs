@@ -79,6 +79,10 @@ public class SoundManager : MonoBehaviour {
 	
 	public void playFade2Music(SoundType clip, float fade = 0) {
 		
+		if (!ConfigManager.Instance.Sound || noSound) {
+			return;
+		}
+		
 		timeCur = 0;
 		timeFade = fade;
 		fade2Music = true;

@@ -87,6 +87,9 @@ public class TextManager : MonoBehaviour {
 				msgid = null;
 			}
 		}
+		if (msgid != null && msgstr != null) {
+			textTable.Add(msgid, msgstr);
+		}
 		reader.Close ();
 
 		return true;

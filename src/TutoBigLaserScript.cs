@@ -39,9 +39,8 @@ public class TutoBigLaserScript : MonoBehaviour {
 
 
 	void Update () {
-		// The phase wraps into 0 to 1; with speedEffect 3 and a 0.02 step, it advances 0.06 per
-		// frame.
-		dtEffect += speedEffect * Time.fixedDeltaTime;
+		// The phase wraps into 0 to 1; with speedEffect 3, it advances 3 per second of frame time.
+		dtEffect += speedEffect * Time.deltaTime;
 
 		if (dtEffect >= 1) {
 			dtEffect -= 1;
@@ -49,7 +48,7 @@ public class TutoBigLaserScript : MonoBehaviour {
 
 		bigLaser.GetComponent<Renderer>().material.SetFloat ("_dt", dtEffect);
 
-		dtEffectStorm += Time.fixedDeltaTime;
+		dtEffectStorm += Time.deltaTime;
 		if (dtEffectStorm > timeEffectStorm) {
 			dtEffectStorm -= timeEffectStorm;
 		}

@@ -116,6 +116,7 @@ public class UpgradeMenuScript : MonoBehaviour
 				if(nbStar < puis.listPriceValue[i].price[levelUp[i]])
 				{
 					listIcon[i].color = Color.gray;
+					listUp[i].enabled = false;
 				}
 				else
 				{
@@ -428,7 +429,7 @@ public class UpgradeMenuScript : MonoBehaviour
 	{
 		if(isMoving)
 		{
-			Vector2 move = action.moveMenu(500 * Time.fixedDeltaTime * ConfigManager.Instance.MulScale.y);
+			Vector2 move = action.moveMenu(500 * Time.deltaTime * ConfigManager.Instance.MulScale.y);
 			
 			transform.localPosition = move;
 			
@@ -461,7 +462,7 @@ public class UpgradeMenuScript : MonoBehaviour
 		
 		if(stateHelp >= 0)
 		{
-			timeHelp += Time.fixedDeltaTime;
+			timeHelp += Time.deltaTime;
 			switch(stateHelp)
 			{
 			case 0 :

@@ -69,5 +69,15 @@ public class DataFilesTests
 			Assert.NotEqual(key, TextManager.GetText(key));
 		Assert.Equal("Évolution", TextManager.GetText("Evolution"));
 		Assert.Contains("%1s", TextManager.GetText("res_notif_1"));
+
+		// A last entry with no line after it is read too
+		string file = System.IO.Path.Combine(System.AppContext.BaseDirectory, "Resources", "Languages", "string-test.txt");
+		System.IO.File.WriteAllText(file, "msgid \"Ok\"\nmsgstr \"D'accord\"");
+		try
+		{
+			Assert.True(TextManager.LoadLanguage("string-test"));
+			Assert.Equal("D'accord", TextManager.GetText("Ok"));
+		}
+		finally { System.IO.File.Delete(file); }
 	}
 }

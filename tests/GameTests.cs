@@ -107,6 +107,14 @@ public class GameLevelTests
 		GamePlay.At(39.1f);
 		Assert.Null(Play.Find("WarningBanner(Clone)")); // after 5 s
 		Assert.Equal(bonuses + 1, GameObject.FindGameObjectsWithTag("Bonus").Count(b => b.transform.position.y > 480));
+
+		// a sine path toward the right goes right
+		SinAction sine = new SinAction { endPos = new Vector2(200, 0), sinAmpl = 10, sinOsci = 1 };
+		sine.init(Vector2.zero);
+		Vector2 at = Vector2.zero;
+		for (int i = 0; i < 20; i++)
+			at = sine.move(5);
+		Assert.InRange(at.x, 50, 150);
 		Play.NoErrors();
 	}
 
@@ -172,18 +180,27 @@ public class GameCombatTests
 	[Fact]
 	public void AKilledEnemyAddsScoreAndItsKillScoreAndStarFeedAchievements()
 	{
-		Play.Game(2, prefs: new[] { ("nbEnemiesKilled", 99), ("totalScore", 1950), ("totalStars", 1999) });
+		Play.Game(2, prefs: new[] { ("nbEnemiesKilled", 99), ("totalScore", 19950), ("totalStars", 1999) });
 		GameObject enemy = GamePlay.Enemy(1, 160, 150);
 		string[] reports = Play.Reports(() => Play.Wait(3.5f));
 		Assert.False(enemy);
 		Assert.Equal("000000100", Play.Text("Score"));
 		Assert.Equal(100, PlayerPrefs.GetInt("nbEnemiesKilled"));
-		Assert.Equal(2050, PlayerPrefs.GetInt("totalScore"));
+		Assert.Equal(20050, PlayerPrefs.GetInt("totalScore"));
 		Assert.Equal(2000, PlayerPrefs.GetInt("totalStars"));
 		Assert.Contains("[sound] Star", reports);
-		foreach (string ach in new[] { "destroyenemy1", "gettotalscore1", "collectstars1" })
+		// a kill past two score steps at once unlocks both
+		foreach (string ach in new[] { "destroyenemy1", "gettotalscore1", "gettotalscore2", "collectstars1" })
 			Assert.Single(reports, "[games] achievement achievement." + ach + " 100%");
 		Assert.Equal(1, PlayerPrefs.GetInt("ach12"));
+
+		// two hits in one frame on a dying enemy count its kill once
+		EnemyScript twice = GamePlay.Enemy(1, 300, 400).GetComponent<EnemyScript>();
+		twice.damageEnemy(100);
+		twice.damageEnemy(100);
+		Play.Wait(0.04f);
+		Assert.Equal("000000200", Play.Text("Score"));
+		Assert.Equal(101, PlayerPrefs.GetInt("nbEnemiesKilled"));
 		Play.NoErrors();
 	}
 

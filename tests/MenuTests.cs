@@ -59,6 +59,8 @@ public class MenuTests
 	{
 		Menu();
 		Play.Tap("BtnOptions");
+		Play.Wait(0.1f); // it slides in from the right
+		Assert.InRange(((OptionsScript)Object.FindObjectOfType(typeof(OptionsScript))).transform.localPosition.x, 1, Screen.width - 1);
 		Play.Wait(Slide);
 		Assert.Contains("[sound] Btn", Play.Reports(() => Play.Tap("BtnVibration")));
 		Play.Tap("BtnSound");

@@ -62,13 +62,13 @@ public class ServiceCloudTests
 	public void ARestoredSlotKeepsItsEntriesWhenTheGameSavesAgain()
 	{
 		Play.Start("MenuScene");
-		string slot = Slot("up2/1\n");
+		string slot = Slot("up2/1\ntotalScore/5000\n");
 		Play.Wait(0.1f);
 		ManagerScript.Instance.increaseTotalScore(100);
 
-		// The entries that came back are pushed again with the new one
+		// The entries that came back are pushed again, the total raised from the restored one
 		Assert.Contains("up2/1", File.ReadAllLines(slot));
-		Assert.Contains("totalScore/100", File.ReadAllLines(slot));
+		Assert.Contains("totalScore/5100", File.ReadAllLines(slot));
 		Play.NoErrors();
 	}
 }
@@ -114,6 +114,8 @@ public class ServiceSoundTests
 		Assert.Equal("Game", Host.Scene);
 		Assert.DoesNotContain(reports, Sound);
 		Assert.False(SoundManager.Instance.listAudio[0].isPlaying);
+		SoundManager.Instance.playFade2Music(SoundType.MusicBoss, 1); // a crossfade too
+		Assert.False(SoundManager.Instance.listAudio[1].isPlaying);
 		Play.NoErrors();
 	}
 
