@@ -277,7 +277,7 @@ public class EnemyScript : MonoBehaviour {
 		life -= damage * GameManagerScript.Instance.listRatioUp.attack[GameManagerScript.Instance.levelUp[9]];
 		sprite.color = Color.red;
 
-		if(enemyInfo.boss > 0)
+		if(enemyInfo.boss > 0 && life > 0)
 		{
 			int newState = 2 - Mathf.FloorToInt(life / nbLifeState);
 			if(newState < 0)
