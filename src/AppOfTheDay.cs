@@ -213,9 +213,7 @@ public class AppOfTheDay : MMUSIAAppOfDayBase {
         yield return www;
         if (www.error == null)
         {
-            string txt = www.text;
-
-            File.WriteAllText(Application.persistentDataPath + "/appofdayios", txt);
+            File.WriteAllText(Application.persistentDataPath + "/appofdayios", www.text);
             yield break;
         }
         yield break;

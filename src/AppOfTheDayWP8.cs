@@ -244,8 +244,7 @@ public class AppOfTheDayWP8 : MonoBehaviour {
 		// On error the existing cache is left as it is.
 		if (www.error == null)
 		{
-			string txt = www.text;
-			WorkAround.IO.File.WriteAllText(Application.persistentDataPath + "/appofdayios", txt);
+			WorkAround.IO.File.WriteAllText(Application.persistentDataPath + "/appofdayios", www.text);
 		}
 	}
 	private IEnumerator loadAppOfTheDayIcon(string url) {

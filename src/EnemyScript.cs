@@ -295,7 +295,7 @@ public class EnemyScript : MonoBehaviour {
 					script.listBoom.Add(boom.clone());
 				}
 				stateLife = newState;
-				anim.Play("Boss"+(enemyInfo.boss - 1)+""+stateLife);
+				anim.Play("Boss"+(enemyInfo.boss - 1)+stateLife);
 			}
 		}
 

@@ -175,7 +175,7 @@ public class GameManagerScript : MonoBehaviour
 		if (ManagerScript.Instance.mode == GameType.Evolution)
 			idBG = ManagerScript.Instance.level - 1;
 		else
-			idBG = UnityEngine.Random.Range(0, ManagerScript.Instance.levelMax);;
+			idBG = UnityEngine.Random.Range(0, ManagerScript.Instance.levelMax);
 		
 		if (idBG < 0)
 			idBG = 0;
@@ -209,8 +209,6 @@ public class GameManagerScript : MonoBehaviour
 	
 	string stringLevelTracker()
 	{
-		String str = string.Empty;
-		
 		string diff = string.Empty;
 		
 		switch (ManagerScript.Instance.diff)
@@ -238,9 +236,7 @@ public class GameManagerScript : MonoBehaviour
 			break;
 		}
 		
-		str = "/game/" + type + "/" + diff + "/" + ManagerScript.Instance.level;
-		
-		return str;
+		return "/game/" + type + "/" + diff + "/" + ManagerScript.Instance.level;
 	}
 	
 	void readLevel()

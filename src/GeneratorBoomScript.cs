@@ -41,8 +41,8 @@ public class GeneratorBoomScript : MonoBehaviour
 					BonusScript bon = bonusGo.GetComponent<BonusScript>();
 					bon.speed = GameManagerScript.Instance.speedBonus * ConfigManager.Instance.MulScale.y;
 					
-					GameObject explodeGo = Instantiate(explosion, transform.position + new Vector3(boom.offset.x * ConfigManager.Instance.MulScale.x,
-							boom.offset.y * ConfigManager.Instance.MulScale.y), Quaternion.identity) as GameObject;
+					Instantiate(explosion, transform.position + new Vector3(boom.offset.x * ConfigManager.Instance.MulScale.x,
+							boom.offset.y * ConfigManager.Instance.MulScale.y), Quaternion.identity);
 					
 					boom.finish = true;
 				}

@@ -70,7 +70,6 @@ public class LinearAction : IAction {
 	}
 	
 	public Vector2 move(float speed){
-		bool i = true;
 		pos = pos + dir * speed ;
 		Vector2 newPos = pos;
 		bool isFinish = false;
@@ -92,18 +91,12 @@ public class LinearAction : IAction {
 		if(dir.y > 0 && pos.y > endPos.y)
 		{
 			pos.y = endPos.y;
-			isFinish &= i;
 		}
 		else if(dir.y < 0 && pos.y < endPos.y)
 		{
 			pos.y = endPos.y;
-			isFinish &= i;
 		}
-		else if(pos.y == endPos.y)
-		{
-			isFinish &= i;
-		}
-		else
+		else if(pos.y != endPos.y)
 		{
 			isFinish = false;
 		}

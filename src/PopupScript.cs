@@ -31,12 +31,9 @@ public class PopupScript : MonoBehaviour {
 		tk2dNoTxt = noTxt.GetComponent<tk2dTextMesh>();
 	}
 	void Start () {
-		tk2dButton TK2DyesBtn = yesBtn.GetComponent<tk2dButton>();
-		TK2DyesBtn.ButtonPressedEvent += onYes;
-		tk2dButton TK2DnoBtn = noBtn.GetComponent<tk2dButton>();
-		TK2DnoBtn.ButtonPressedEvent += onNo;
-		tk2dButton tk2dokBtn = okBtn.GetComponent<tk2dButton>();
-		tk2dokBtn.ButtonPressedEvent += onOk;
+		yesBtn.ButtonPressedEvent += onYes;
+		noBtn.ButtonPressedEvent += onNo;
+		okBtn.ButtonPressedEvent += onOk;
 		noHide = false;
 	}
 	

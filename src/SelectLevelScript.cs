@@ -98,7 +98,7 @@ public class SelectLevelScript : MonoBehaviour {
 		action = new LinearAction();
 		
 		lastDiff = PlayerPrefs.GetInt("lastDiff", 1);
-		tk2dAnimatedSprite TK2DListAS = listDiff[(int)lastDiff].GetComponent<tk2dAnimatedSprite>();
+		tk2dAnimatedSprite TK2DListAS = listDiff[lastDiff].GetComponent<tk2dAnimatedSprite>();
 		switch(lastDiff){
 		case 0: 
 			TK2DListAS.Play("easyOn");
@@ -151,7 +151,7 @@ public class SelectLevelScript : MonoBehaviour {
 		}
 		
 		lastDiff = PlayerPrefs.GetInt("lastDiff", 1);
-		tk2dAnimatedSprite TK2DListAS = listDiff[(int)lastDiff].GetComponent<tk2dAnimatedSprite>();
+		tk2dAnimatedSprite TK2DListAS = listDiff[lastDiff].GetComponent<tk2dAnimatedSprite>();
 		switch(lastDiff){
 			case 0: 
 				TK2DListAS.Play("easyOn");
@@ -202,9 +202,8 @@ public class SelectLevelScript : MonoBehaviour {
 	public void onDiff(tk2dButton btn){
 		menuScript.playSndBtn();
 		tk2dAnimatedSprite tAnims = listDiff[lastDiff].GetComponent<tk2dAnimatedSprite>();
-		int t = lastDiff;
 		
-		switch(t){
+		switch(lastDiff){
 		case 0: 
 			tAnims.Play("easyOff");
 			break;
@@ -219,7 +218,7 @@ public class SelectLevelScript : MonoBehaviour {
 		}
 		
 		
-		switch(((MonoBehaviour)btn).gameObject.name){
+		switch(btn.gameObject.name){
 		case "Easy": 
 			lastDiff = 0;
 			tAnims = listDiff[lastDiff].GetComponent<tk2dAnimatedSprite>();
@@ -474,7 +473,7 @@ public class SelectLevelScript : MonoBehaviour {
 					listDiffCadenas[i].GetComponent<Renderer>().enabled = true;
 				}
 			}
-			int t = (int)lastDiff;
+			int t = lastDiff;
 			if(levelDiffUnlocked[idDiod] < lastDiff){
 				t = levelDiffUnlocked[idDiod];
 			}

@@ -86,7 +86,7 @@ public class ShipScript : MonoBehaviour
 	// Use this for initialization
 	void Start ()
 	{
-		anim = (tk2dAnimatedSprite) GetComponent("tk2dAnimatedSprite");
+		anim = GetComponent<tk2dAnimatedSprite>();
 		shipInfo = prefabShipInfo.GetComponent<ShipInfoScript>();
 		
 		lifeMax = shipInfo.life * GameManagerScript.Instance.listRatioUp.life[GameManagerScript.Instance.levelUp[4]];

@@ -37,20 +37,17 @@ public class SinAction: MulLinearAction
 	private Vector2 sinus(float t, float magnitude, float angle)
 	{
 		float angleSin;
-		float magSin = magnitude;
 		
-		if (magSin != 0)
+		if (magnitude != 0)
 		{
-			angleSin = t * magSin / (magSin / Mathf.PI) * sinOsci;
+			angleSin = t * magnitude / (magnitude / Mathf.PI) * sinOsci;
 		}
 		else
 		{
 			angleSin = 0.0f;
 		}
 		
-		Vector2 pt = begPos + rot(new Vector2(sinAmpl * Mathf.Sin(angleSin), t * magSin), Vector2.zero, angle, 1.0f);
-		
-		return pt;
+		return begPos + rot(new Vector2(sinAmpl * Mathf.Sin(angleSin), t * magnitude), Vector2.zero, angle, 1.0f);
 	}
 	
 	private void calculCourbeSinus()

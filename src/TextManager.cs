@@ -19,7 +19,7 @@ public class TextManager : MonoBehaviour {
 		get {
 						if (instance == null) {
 								GameObject go = new GameObject("Default TextManager");
-								instance = (TextManager)go.AddComponent (typeof(TextManager));
+								instance = go.AddComponent<TextManager>();
 								if (_filename != string.Empty) {
 										LoadLanguage (_filename);
 								}

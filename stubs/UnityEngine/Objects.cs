@@ -85,7 +85,6 @@ namespace UnityEngine
 		public void SetActive(bool value) => Engine.SetActive(this, value, false);
 		public void SetActiveRecursively(bool value) => Engine.SetActive(this, value, true);
 
-		public Component AddComponent(Type type) => Engine.AddComponent(this, type);
 		public T AddComponent<T>() where T : Component => (T)Engine.AddComponent(this, typeof(T));
 
 		public Component GetComponent(Type type)
@@ -97,13 +96,6 @@ namespace UnityEngine
 		}
 
 		public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
-
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in components)
-				if (c.GetType().Name == type) return c;
-			return null;
-		}
 
 		public T GetComponentInChildren<T>()
 		{
@@ -167,7 +159,6 @@ namespace UnityEngine
 		public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
 		public Component GetComponent(Type type) => gameObject.GetComponent(type);
 		public T GetComponent<T>() => gameObject.GetComponent<T>();
-		public Component GetComponent(string type) => gameObject.GetComponent(type);
 		public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
 		public T[] GetComponentsInChildren<T>() => gameObject.GetComponentsInChildren<T>();
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) =>
