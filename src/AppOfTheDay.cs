@@ -95,9 +95,9 @@ public class AppOfTheDay : MMUSIAAppOfDayBase {
 
         if (File.Exists(Application.persistentDataPath + "/appofdayios") && !forceLocal)
         {
-            string s = File.ReadAllText(Application.persistentDataPath + "/appofdayios");
+            string text = File.ReadAllText(Application.persistentDataPath + "/appofdayios");
 
-            string[] lines = s.Split("\n"[0]);
+            string[] lines = text.Split("\n"[0]);
             if (lines.Length < 3)
             {
                 File.Delete(Application.persistentDataPath + "/appofdayios");

@@ -65,11 +65,11 @@ public class AppOfTheDayWP8 : MonoBehaviour {
 		}else{
 			// Needs exactly four fields; for "a§b§c§d" the icon URL is b, the id is c and the
 			// click URL is d. Field 0 is ignored, and any other field count changes nothing.
-			string[] d=AppOfDayParams.Split("§"[0]);
-			if(d.Length==4){
-				url = d[1];
-				idAppOfDay=d[2];
-				url2click = d[3];
+			string[] fields=AppOfDayParams.Split("§"[0]);
+			if(fields.Length==4){
+				url = fields[1];
+				idAppOfDay=fields[2];
+				url2click = fields[3];
 				StartCoroutine(loadAppOfTheDayIcon(url));
 				// Shown before the icon arrives; loadAppOfTheDayIcon hides it again if the
 				// download fails.

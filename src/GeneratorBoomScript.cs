@@ -27,7 +27,7 @@ public class GeneratorBoomScript : MonoBehaviour
 		
 		time += Time.fixedDeltaTime;
 		
-		int i = 0;
+		int nbFinished = 0;
 		foreach (Boom boom in listBoom)
 		{
 			if (!boom.finish)
@@ -49,11 +49,11 @@ public class GeneratorBoomScript : MonoBehaviour
 			}
 			else
 			{
-				++i;
+				++nbFinished;
 			}
 		}
 		
-		if (i >= listBoom.Count)
+		if (nbFinished >= listBoom.Count)
 		{
 			Destroy(gameObject);
 		}    

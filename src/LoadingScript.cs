@@ -15,8 +15,8 @@ public class LoadingScript : MonoBehaviour {
         Resources.UnloadUnusedAssets();
         async = Application.LoadLevelAsync("Game");
 
-        GameObject tmp = Instantiate(pfLoading, new Vector3(Screen.width / 2, Screen.height / 2, 0), Quaternion.identity) as GameObject;
-        loadingTxt = tmp.GetComponentInChildren<tk2dTextMesh>();
+        GameObject loading = Instantiate(pfLoading, new Vector3(Screen.width / 2, Screen.height / 2, 0), Quaternion.identity) as GameObject;
+        loadingTxt = loading.GetComponentInChildren<tk2dTextMesh>();
         loadingTxt.text = TextManager.GetText("Loading");
     }
 

@@ -9,12 +9,12 @@ public class PauseScript : MonoBehaviour {
 	
 	void Start () {
 	
-		tk2dButton TK2DbtnResume = btnResume.GetComponent<tk2dButton>();
-		TK2DbtnResume.ButtonPressedEvent += onResume;
-		tk2dButton TK2DbtnExit = btnExit.GetComponent<tk2dButton>();
-		TK2DbtnExit.ButtonPressedEvent += onExit;
-		tk2dButton TK2DbtnMoreGames = btnMoreGames.GetComponent<tk2dButton>();
-		TK2DbtnMoreGames.ButtonPressedEvent += onMoreGames;
+		tk2dButton resumeButton = btnResume.GetComponent<tk2dButton>();
+		resumeButton.ButtonPressedEvent += onResume;
+		tk2dButton exitButton = btnExit.GetComponent<tk2dButton>();
+		exitButton.ButtonPressedEvent += onExit;
+		tk2dButton moreGamesButton = btnMoreGames.GetComponent<tk2dButton>();
+		moreGamesButton.ButtonPressedEvent += onMoreGames;
 		ConfigManager.Instance.fixScale(transform);
 	}
 	

@@ -97,7 +97,7 @@ public class PopupScript : MonoBehaviour {
 	}
 	
 	
-	public void showPopup(string tt, string txt, bool yesNo = false, string txtYes = "", string txtNo = "", bool noH = false){
+	public void showPopup(string txtTitle, string txt, bool yesNo = false, string txtYes = "", string txtNo = "", bool noH = false){
 		noHide = noH;
 		gameObject.SetActiveRecursively(true);
 		
@@ -126,7 +126,7 @@ public class PopupScript : MonoBehaviour {
 
 		text.text = parseString(txt, 15, 200);
 		text.Commit();
-		title.text = tt;
+		title.text = txtTitle;
 		title.Commit();
 		gameObject.active = true;
 		

@@ -52,15 +52,15 @@ public class SelectLevelScript : MonoBehaviour {
 	private float lastTimeTouch = -1f;
 	// Use this for initialization
 	void Start () {
-		tk2dButton TK2DSbackBtn = backBtn.GetComponent<tk2dButton>();
-		TK2DSbackBtn.ButtonPressedEvent += onBack;
+		tk2dButton backButton = backBtn.GetComponent<tk2dButton>();
+		backButton.ButtonPressedEvent += onBack;
 		
 		btnNextScript = nextBtn.GetComponent<tk2dButton>();
 		btnNextScript.ButtonPressedEvent += onNext;
 		
 		for(int i = 0; i < 10; i++){
-			tk2dButton TK2DDiod = listDiod[i].GetComponent<tk2dButton>();
-			TK2DDiod.ButtonPressedEvent += onDiod;
+			tk2dButton diodButton = listDiod[i].GetComponent<tk2dButton>();
+			diodButton.ButtonPressedEvent += onDiod;
 		}
 		
 		
@@ -69,8 +69,8 @@ public class SelectLevelScript : MonoBehaviour {
 		t.enabled = false;
 		
 		for(int i=0; i< 3; i++){
-			tk2dButton TK2DListDiff = listDiff[i].GetComponent<tk2dButton>();
-			TK2DListDiff.ButtonPressedEvent += onDiff;
+			tk2dButton diffButton = listDiff[i].GetComponent<tk2dButton>();
+			diffButton.ButtonPressedEvent += onDiff;
 		}
 		for(int i = 0; i < 10; i++){
 			tk2dTextMesh textStar = listNbStars[i].GetComponent<tk2dTextMesh>();
@@ -98,16 +98,16 @@ public class SelectLevelScript : MonoBehaviour {
 		action = new LinearAction();
 		
 		lastDiff = PlayerPrefs.GetInt("lastDiff", 1);
-		tk2dAnimatedSprite TK2DListAS = listDiff[lastDiff].GetComponent<tk2dAnimatedSprite>();
+		tk2dAnimatedSprite diffAnim = listDiff[lastDiff].GetComponent<tk2dAnimatedSprite>();
 		switch(lastDiff){
 		case 0: 
-			TK2DListAS.Play("easyOn");
+			diffAnim.Play("easyOn");
 			break;
 		case 1: 
-			TK2DListAS.Play("mediumOn");
+			diffAnim.Play("mediumOn");
 			break;
 		case 2: 
-			TK2DListAS.Play("hardOn");
+			diffAnim.Play("hardOn");
 			break;
 		default:
 			break;
@@ -151,16 +151,16 @@ public class SelectLevelScript : MonoBehaviour {
 		}
 		
 		lastDiff = PlayerPrefs.GetInt("lastDiff", 1);
-		tk2dAnimatedSprite TK2DListAS = listDiff[lastDiff].GetComponent<tk2dAnimatedSprite>();
+		tk2dAnimatedSprite diffAnim = listDiff[lastDiff].GetComponent<tk2dAnimatedSprite>();
 		switch(lastDiff){
 			case 0: 
-				TK2DListAS.Play("easyOn");
+				diffAnim.Play("easyOn");
 				break;
 			case 1: 
-				TK2DListAS.Play("mediumOn");
+				diffAnim.Play("mediumOn");
 				break;
 			case 2: 
-				TK2DListAS.Play("hardOn");
+				diffAnim.Play("hardOn");
 				break;
 			default:
 				break;
@@ -242,8 +242,8 @@ public class SelectLevelScript : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		if(isMovingMenu){
-			Vector2 ttMove = action.moveMenu(500f * Time.deltaTime * ConfigManager.Instance.MulScale.x);
-			transform.localPosition = ttMove;
+			Vector2 pos = action.moveMenu(500f * Time.deltaTime * ConfigManager.Instance.MulScale.x);
+			transform.localPosition = pos;
 			if(action.isFinished()){
 				isMovingMenu = false;
 				
@@ -288,8 +288,8 @@ public class SelectLevelScript : MonoBehaviour {
 		}
 		
 		if(isMoving){
-			Vector2 tt = action.moveMenu(500f * Time.deltaTime * ConfigManager.Instance.MulScale.y * factorSpeed );
-			listBGLevel.transform.localPosition = new Vector3(tt.x, tt.y, -1.0f);
+			Vector2 pos = action.moveMenu(500f * Time.deltaTime * ConfigManager.Instance.MulScale.y * factorSpeed );
+			listBGLevel.transform.localPosition = new Vector3(pos.x, pos.y, -1.0f);
 			if(action.isFinished()){
 				isMoving = false;
 			}
@@ -397,17 +397,17 @@ public class SelectLevelScript : MonoBehaviour {
 		}
 	}
 	private bool isInBg(Vector2 p){
-		Transform bjtr = listBG[level].transform;
-		if(p.x >= bjtr.position.x - bjtr.localScale.x/2 && p.y >= bjtr.position.y - bjtr.localScale.y/2){
-			if(p.x <= bjtr.position.x + bjtr.localScale.x/2 &&p.y <= bjtr.position.y + bjtr.localScale.y/2)
+		Transform bg = listBG[level].transform;
+		if(p.x >= bg.position.x - bg.localScale.x/2 && p.y >= bg.position.y - bg.localScale.y/2){
+			if(p.x <= bg.position.x + bg.localScale.x/2 &&p.y <= bg.position.y + bg.localScale.y/2)
 				return true;
 		}
 		return false;
 	}
 	
 	private bool isInSelector(Vector2 p){
-		Transform bjtr = listBG[level].transform;
-		if(p.y >= bjtr.position.y - bjtr.localScale.y/2 && p.y <= bjtr.position.y + bjtr.localScale.y/2){
+		Transform bg = listBG[level].transform;
+		if(p.y >= bg.position.y - bg.localScale.y/2 && p.y <= bg.position.y + bg.localScale.y/2){
 			return true;
 		}
 		return false;

@@ -62,7 +62,7 @@ public class ShieldScript : MonoBehaviour
 		hs.setEnergyShield(1.0f);
 	}
 	
-	public void damage (float damage, Vector3 pl, Vector2 dirl)
+	public void damage (float damage, Vector3 pos, Vector2 dir)
 	{
 	    SoundManager.Instance.vibrate();
 		life -= damage;
@@ -71,13 +71,13 @@ public class ShieldScript : MonoBehaviour
 		}
 		
 		hs.setEnergyShield(life / lifeMax);
-        Vector3 ori = pl;
-		ori.x += -dirl.x * 0.1f;
-		ori.y += -dirl.y * 0.1f;
-		Ray somethingHit = new Ray(ori, dirl);
-		RaycastHit rch = new RaycastHit();
-		if (GetComponent<Collider>().Raycast(somethingHit, out rch, 20 * ConfigManager.Instance.Mul)) {
-			Vector2 vect = new Vector2(rch.point.x - transform.position.x, rch.point.y - transform.position.y);
+        Vector3 ori = pos;
+		ori.x += -dir.x * 0.1f;
+		ori.y += -dir.y * 0.1f;
+		Ray ray = new Ray(ori, dir);
+		RaycastHit hit = new RaycastHit();
+		if (GetComponent<Collider>().Raycast(ray, out hit, 20 * ConfigManager.Instance.Mul)) {
+			Vector2 vect = new Vector2(hit.point.x - transform.position.x, hit.point.y - transform.position.y);
 			vect.x += GetComponent<Collider>().bounds.size.x / 2.0f;
 			vect.y += GetComponent<Collider>().bounds.size.y / 2.0f;
 			vect.x /= GetComponent<Collider>().bounds.size.x;

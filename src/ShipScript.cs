@@ -409,53 +409,53 @@ public class ShipScript : MonoBehaviour
 			}
 			bs.inactive = true;
 			
-			int tmp = (int)bs.type;
+			int slot = (int)bs.type;
 			
 			switch (bs.type) {
 			case BonusScript.BonusType.Missile :
-				cleartruc();
-				if (GameManagerScript.Instance.listLevelShoot[tmp] + 1 < GameManagerScript.Instance.GetLevelUp(UpgradeType.Power_Missile)) {
-					GameManagerScript.Instance.listLevelShoot[tmp]++;
-					if (GameManagerScript.Instance.listLevelShoot[tmp] >= shipInfo.listMissileShoot.Count) {
-						GameManagerScript.Instance.listLevelShoot[tmp] = shipInfo.listMissileShoot.Count - 1;
+				resetCollider();
+				if (GameManagerScript.Instance.listLevelShoot[slot] + 1 < GameManagerScript.Instance.GetLevelUp(UpgradeType.Power_Missile)) {
+					GameManagerScript.Instance.listLevelShoot[slot]++;
+					if (GameManagerScript.Instance.listLevelShoot[slot] >= shipInfo.listMissileShoot.Count) {
+						GameManagerScript.Instance.listLevelShoot[slot] = shipInfo.listMissileShoot.Count - 1;
 					}
 					bigLaser.SetActiveRecursively(false);
 					
-					hs.setHudShoot(bs.type, GameManagerScript.Instance.listLevelShoot[tmp]);
+					hs.setHudShoot(bs.type, GameManagerScript.Instance.listLevelShoot[slot]);
 				}
 				
 				SoundManager.Instance.playSound(SoundType.Bonus);
 				break;
 			case BonusScript.BonusType.Arc:
-				cleartruc();
-				if (GameManagerScript.Instance.listLevelShoot[tmp] + 1 < GameManagerScript.Instance.GetLevelUp(UpgradeType.Power_Arc)) {
-					GameManagerScript.Instance.listLevelShoot[tmp]++;
-					if (GameManagerScript.Instance.listLevelShoot[tmp] >= shipInfo.listArcShoot.Count) {
-						GameManagerScript.Instance.listLevelShoot[tmp] = shipInfo.listArcShoot.Count - 1;
+				resetCollider();
+				if (GameManagerScript.Instance.listLevelShoot[slot] + 1 < GameManagerScript.Instance.GetLevelUp(UpgradeType.Power_Arc)) {
+					GameManagerScript.Instance.listLevelShoot[slot]++;
+					if (GameManagerScript.Instance.listLevelShoot[slot] >= shipInfo.listArcShoot.Count) {
+						GameManagerScript.Instance.listLevelShoot[slot] = shipInfo.listArcShoot.Count - 1;
 					}
 					
 					GameManagerScript.Instance.listLevelShoot[0] = -1;
 					GameManagerScript.Instance.listLevelShoot[3] = -1;
 					bigLaser.SetActiveRecursively(false);
 					
-					hs.setHudShoot(bs.type, GameManagerScript.Instance.listLevelShoot[tmp]);
+					hs.setHudShoot(bs.type, GameManagerScript.Instance.listLevelShoot[slot]);
 				}
 				
 				SoundManager.Instance.playSound(SoundType.Bonus);
 				break;
 			case BonusScript.BonusType.Fire:
-				cleartruc();
-				if (GameManagerScript.Instance.listLevelShoot[tmp] + 1 < GameManagerScript.Instance.GetLevelUp(UpgradeType.Power_Fire) + 1) {
-					GameManagerScript.Instance.listLevelShoot[tmp]++;
-					if (GameManagerScript.Instance.listLevelShoot[tmp] >= shipInfo.listFireShoot.Count) {
-						GameManagerScript.Instance.listLevelShoot[tmp] = shipInfo.listFireShoot.Count - 1;
+				resetCollider();
+				if (GameManagerScript.Instance.listLevelShoot[slot] + 1 < GameManagerScript.Instance.GetLevelUp(UpgradeType.Power_Fire) + 1) {
+					GameManagerScript.Instance.listLevelShoot[slot]++;
+					if (GameManagerScript.Instance.listLevelShoot[slot] >= shipInfo.listFireShoot.Count) {
+						GameManagerScript.Instance.listLevelShoot[slot] = shipInfo.listFireShoot.Count - 1;
 					}
 					
 					GameManagerScript.Instance.listLevelShoot[1] = -1;
 					GameManagerScript.Instance.listLevelShoot[3] = -1;
 					bigLaser.SetActiveRecursively(false);
 					
-					hs.setHudShoot(bs.type, GameManagerScript.Instance.listLevelShoot[tmp]);
+					hs.setHudShoot(bs.type, GameManagerScript.Instance.listLevelShoot[slot]);
 				}
 				
 				
@@ -464,11 +464,11 @@ public class ShipScript : MonoBehaviour
 				SoundManager.Instance.playSound(SoundType.Bonus);
 				break;
 			case BonusScript.BonusType.BigLaser:
-				cleartruc();
-				if (GameManagerScript.Instance.listLevelShoot[tmp] + 1 < GameManagerScript.Instance.GetLevelUp(UpgradeType.Power_BigLaser)) {
-					GameManagerScript.Instance.listLevelShoot[tmp]++;
-					if (GameManagerScript.Instance.listLevelShoot[tmp] >= shipInfo.listBigLaserShoot.Count) {
-						GameManagerScript.Instance.listLevelShoot[tmp] = shipInfo.listBigLaserShoot.Count - 1;
+				resetCollider();
+				if (GameManagerScript.Instance.listLevelShoot[slot] + 1 < GameManagerScript.Instance.GetLevelUp(UpgradeType.Power_BigLaser)) {
+					GameManagerScript.Instance.listLevelShoot[slot]++;
+					if (GameManagerScript.Instance.listLevelShoot[slot] >= shipInfo.listBigLaserShoot.Count) {
+						GameManagerScript.Instance.listLevelShoot[slot] = shipInfo.listBigLaserShoot.Count - 1;
 					}
 					
 					
@@ -476,7 +476,7 @@ public class ShipScript : MonoBehaviour
 					GameManagerScript.Instance.listLevelShoot[0] = -1;
 					changeBigLaser = true;
 					
-					hs.setHudShoot(bs.type, GameManagerScript.Instance.listLevelShoot[tmp]);
+					hs.setHudShoot(bs.type, GameManagerScript.Instance.listLevelShoot[slot]);
 				}
 				
 				SoundManager.Instance.playSound(SoundType.Bonus);
@@ -531,7 +531,7 @@ public class ShipScript : MonoBehaviour
 	
 	
 	
-	private void cleartruc()
+	private void resetCollider()
 	{
 		((MeshCollider)GetComponent<Collider>()).convex = false;
 		StartCoroutine("convexMe");

@@ -154,9 +154,9 @@ public class SoundManager : MonoBehaviour {
 				listAudio[0].Stop();
 				// The swap keeps listAudio[0] the current music, so stop, pause and resume reach
 				// the track just faded in.
-				AudioSource new2 = listAudio[0];
+				AudioSource oldMusic = listAudio[0];
 				listAudio[0] = listAudio[1];
-				listAudio[1] = new2;
+				listAudio[1] = oldMusic;
 				fade2Music = false;
 			}
 		}

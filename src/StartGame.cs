@@ -43,10 +43,10 @@ public class StartGame : MonoBehaviour {
     {
         if (AppOfDayGameObject == null)
         {
-            MMUSIAAppOfDayBase offdb = (MMUSIAAppOfDayBase) FindObjectOfType(typeof(MMUSIAAppOfDayBase));
-            if (offdb != null)
+            MMUSIAAppOfDayBase appOfDay = (MMUSIAAppOfDayBase) FindObjectOfType(typeof(MMUSIAAppOfDayBase));
+            if (appOfDay != null)
             {
-                AppOfDayGameObject = offdb.gameObject;
+                AppOfDayGameObject = appOfDay.gameObject;
             }
             else
             {
@@ -66,10 +66,10 @@ public class StartGame : MonoBehaviour {
     {
         if (AppOfDayGameObject == null)
         {
-            MMUSIAAppOfDayBase offdb = (MMUSIAAppOfDayBase)FindObjectOfType(typeof(MMUSIAAppOfDayBase));
-            if (offdb != null)
+            MMUSIAAppOfDayBase appOfDay = (MMUSIAAppOfDayBase)FindObjectOfType(typeof(MMUSIAAppOfDayBase));
+            if (appOfDay != null)
             {
-                AppOfDayGameObject = offdb.gameObject;
+                AppOfDayGameObject = appOfDay.gameObject;
             }
             else
             {

@@ -72,15 +72,15 @@ public class TextManager : MonoBehaviour {
 		StringReader reader = new StringReader(textAsset.text);
 
 		string msgid = null, msgstr = null;
-		string temp;
-		while ((temp = reader.ReadLine()) != null) {
-			temp = temp.Trim();
-			if (temp.StartsWith("msgid \"")) {
+		string line;
+		while ((line = reader.ReadLine()) != null) {
+			line = line.Trim();
+			if (line.StartsWith("msgid \"")) {
 				// Example: msgid "Play" is 12 characters, so Substring(7, 4) drops the prefix and
 				// the closing quote and yields Play.
-				msgid = temp.Substring(7, temp.Length - 8);
-			} else if (temp.StartsWith("msgstr \"")) {
-				msgstr = temp.Substring(8, temp.Length - 9);
+				msgid = line.Substring(7, line.Length - 8);
+			} else if (line.StartsWith("msgstr \"")) {
+				msgstr = line.Substring(8, line.Length - 9);
 			} else if (msgid != null && msgstr != null) {
 				textTable.Add(msgid, msgstr);
 				msgstr = null;

@@ -11,7 +11,7 @@ public class TutoFireScript : MonoBehaviour {
 
 	private Vector2[] listDirFire = new Vector2[6];
 
-	private Vector3[] lisPosFire = new Vector3[6];
+	private Vector3[] listPosFire = new Vector3[6];
 
 	private float speed = 400f;
 	
@@ -19,17 +19,17 @@ public class TutoFireScript : MonoBehaviour {
 
 		// The start offsets mirror in pairs across x: 0 and 5, 1 and 4, 2 and 3, which is the
 		// order in which setLevel reveals them.
-		lisPosFire [0] = new Vector3(4f,24,0);
-		lisPosFire [1] = new Vector3(14,0,0);
-		lisPosFire [2] = new Vector3(11,6,0);
-		lisPosFire [3] = new Vector3(-11,6,0);
-		lisPosFire [4] = new Vector3(-14,0,0);
-		lisPosFire [5] = new Vector3(-4,24,0);
+		listPosFire [0] = new Vector3(4f,24,0);
+		listPosFire [1] = new Vector3(14,0,0);
+		listPosFire [2] = new Vector3(11,6,0);
+		listPosFire [3] = new Vector3(-11,6,0);
+		listPosFire [4] = new Vector3(-14,0,0);
+		listPosFire [5] = new Vector3(-4,24,0);
 
 
 		for (int i=0; i<6; i++) {
 						listFire [i].GetComponent<Renderer> ().enabled = false;
-			listFire[i].transform.localPosition = lisPosFire[i];
+			listFire[i].transform.localPosition = listPosFire[i];
 			}
 
 		listDirFire [0] = Vector3.up;
@@ -115,7 +115,7 @@ public class TutoFireScript : MonoBehaviour {
 			
 			    // Resetting local positions returns the shots to their offsets relative to this
 			    // object.
-			    listFire[i].transform.localPosition = lisPosFire[i];
+			    listFire[i].transform.localPosition = listPosFire[i];
 			}
 			
 			}

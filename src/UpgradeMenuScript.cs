@@ -175,53 +175,53 @@ public class UpgradeMenuScript : MonoBehaviour
 	{
 		menuScript.playSndBtn();
 		
-		int num = int.Parse(btn.name.Substring(btn.name.LastIndexOf('n') + 1)) - 1;
+		int idUp = int.Parse(btn.name.Substring(btn.name.LastIndexOf('n') + 1)) - 1;
 		
-		if(puis.listPriceValueAndroid[num].price[levelUp[num]] <= nbStar)
+		if(puis.listPriceValueAndroid[idUp].price[levelUp[idUp]] <= nbStar)
 		{
-			currentUp = num;
-			int price = puis.listPriceValueAndroid[num].price[levelUp[num]];
-			switch((UpgradeType)num)
+			currentUp = idUp;
+			int price = puis.listPriceValueAndroid[idUp].price[levelUp[idUp]];
+			switch((UpgradeType)idUp)
 			{
 			case UpgradeType.Attack : 
 				menuScript.showPopup(TextManager.GetText("UpAttack"), TextManager.GetText("DescAttack"), true, TextManager.GetText("BuyYes"), TextManager.GetText("BuyNo"), false);
-				menuScript.showAnimTuto(num, levelUp[num], price);
+				menuScript.showAnimTuto(idUp, levelUp[idUp], price);
 				break;
 			case UpgradeType.Defense : 
 				menuScript.showPopup(TextManager.GetText("UpDefense"), TextManager.GetText("DescDefense"), true, TextManager.GetText("BuyYes"), TextManager.GetText("BuyNo"), false);
-				menuScript.showAnimTuto(num, levelUp[num], price);
+				menuScript.showAnimTuto(idUp, levelUp[idUp], price);
 				break;
 			case UpgradeType.Shield : 
 				menuScript.showPopup(TextManager.GetText("UpShield"), TextManager.GetText("DescShield"), true, TextManager.GetText("BuyYes"), TextManager.GetText("BuyNo"), false);
-				menuScript.showAnimTuto(num, levelUp[num], price);
+				menuScript.showAnimTuto(idUp, levelUp[idUp], price);
 				break;
 			case UpgradeType.Life : 
 				menuScript.showPopup(TextManager.GetText("UpLife"), TextManager.GetText("DescLife"), true, TextManager.GetText("BuyYes"), TextManager.GetText("BuyNo"), false);
-				menuScript.showAnimTuto(num, levelUp[num], price);
+				menuScript.showAnimTuto(idUp, levelUp[idUp], price);
 				break;
 			case UpgradeType.NbBomb : 
 				menuScript.showPopup(TextManager.GetText("UpNbBomb"), TextManager.GetText("DescNbBomb"), true, TextManager.GetText("BuyYes"), TextManager.GetText("BuyNo"), false);
-				menuScript.showAnimTuto(num, levelUp[num], price);
+				menuScript.showAnimTuto(idUp, levelUp[idUp], price);
 				break;
 			case UpgradeType.NbLife : 
 				menuScript.showPopup(TextManager.GetText("UpNbLife"), TextManager.GetText("DescNbLife"), true, TextManager.GetText("BuyYes"), TextManager.GetText("BuyNo"), false);
-				menuScript.showAnimTuto(num, levelUp[num], price);
+				menuScript.showAnimTuto(idUp, levelUp[idUp], price);
 				break;
 			case UpgradeType.Power_Arc : 
 				menuScript.showPopup(TextManager.GetText("UpArc"), TextManager.GetText("DescArc"), true, TextManager.GetText("BuyYes"), TextManager.GetText("BuyNo"), false);
-				menuScript.showAnimTuto(num, levelUp[num], price);
+				menuScript.showAnimTuto(idUp, levelUp[idUp], price);
 				break;
 			case UpgradeType.Power_BigLaser : 
 				menuScript.showPopup(TextManager.GetText("UpBigLaser"), TextManager.GetText("DescBigLaser"), true, TextManager.GetText("BuyYes"), TextManager.GetText("BuyNo"), false);
-				menuScript.showAnimTuto(num, levelUp[num], price);
+				menuScript.showAnimTuto(idUp, levelUp[idUp], price);
 				break;
 			case UpgradeType.Power_Fire : 
 				menuScript.showPopup(TextManager.GetText("UpShoot"), TextManager.GetText("DescShoot"), true, TextManager.GetText("BuyYes"), TextManager.GetText("BuyNo"), false);
-				menuScript.showAnimTuto(num, levelUp[num], price);
+				menuScript.showAnimTuto(idUp, levelUp[idUp], price);
 				break;
 			case UpgradeType.Power_Missile : 
 				menuScript.showPopup(TextManager.GetText("UpMissile"), TextManager.GetText("DescMissile"), true, TextManager.GetText("BuyYes"), TextManager.GetText("BuyNo"), false);
-				menuScript.showAnimTuto(num, levelUp[num], price);
+				menuScript.showAnimTuto(idUp, levelUp[idUp], price);
 				break;
 			}
 		}
@@ -252,41 +252,41 @@ public class UpgradeMenuScript : MonoBehaviour
 				}
 				else
 				{
-					string temp = "";
+					string upName = "";
 					switch((UpgradeType)currentUp)
 					{
 					case UpgradeType.Attack : 
-						temp = "Attack";
+						upName = "Attack";
 						break;
 					case UpgradeType.Defense : 
-						temp = "Defense";
+						upName = "Defense";
 						break;
 					case UpgradeType.Life : 
-						temp = "Life";
+						upName = "Life";
 						break;
 					case UpgradeType.Shield : 
-						temp = "Shield";
+						upName = "Shield";
 						break;
 					case UpgradeType.NbBomb : 
-						temp = "NbBomb";
+						upName = "NbBomb";
 						break;
 					case UpgradeType.NbLife : 
-						temp = "NbLife";
+						upName = "NbLife";
 						break;
 					case UpgradeType.Power_Arc : 
-						temp = "Power_Arc";
+						upName = "Power_Arc";
 						break;
 					case UpgradeType.Power_BigLaser : 
-						temp = "Power_BigLaser";
+						upName = "Power_BigLaser";
 						break;
 					case UpgradeType.Power_Fire : 
-						temp = "Power_Fire";
+						upName = "Power_Fire";
 						break;
 					case UpgradeType.Power_Missile : 
-						temp = "Power_Missile";
+						upName = "Power_Missile";
 						break;
 					}
-					PluginScript.Instance.track("/menu/upgrade/buy/" + temp);
+					PluginScript.Instance.track("/menu/upgrade/buy/" + upName);
 					nbStar -= puis.listPriceValueAndroid[currentUp].price[levelUp[currentUp]];
 					nbStarTxt.text = "X " + nbStar;
 					nbStarTxt.Commit();
