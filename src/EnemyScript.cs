@@ -274,7 +274,7 @@ public class EnemyScript : MonoBehaviour {
 		{
 			return;
 		}
-		life -= damage * GameManagerScript.Instance.listRatioUp.attack[GameManagerScript.Instance.levelUp[9]];
+		life -= damage * GameManagerScript.Instance.listRatioUp.attack[GameManagerScript.Instance.levelUp[(int)UpgradeType.Attack]];
 		sprite.color = Color.red;
 
 		if(enemyInfo.boss > 0 && life > 0)

@@ -190,8 +190,8 @@ public class GameManagerScript : MonoBehaviour
 		index = 0;
 		time = 0;
 		totalTime = 0.0f;
-		nbBomb = 1 + PlayerPrefs.GetInt("up" + 0, 0);
-		nbLife = 2 + PlayerPrefs.GetInt("up" + 8, 0);
+		nbBomb = 1 + PlayerPrefs.GetInt("up" + (int)UpgradeType.NbBomb, 0);
+		nbLife = 2 + PlayerPrefs.GetInt("up" + (int)UpgradeType.NbLife, 0);
 		
 		readLevel();
 		
@@ -366,8 +366,8 @@ public class GameManagerScript : MonoBehaviour
 		verifEnd = 0;
 		
 		//for some restart at the same time
-		nbBomb = 1 + PlayerPrefs.GetInt("up" + 0, 0);
-		nbLife = 2 + PlayerPrefs.GetInt("up" + 8, 0);
+		nbBomb = 1 + PlayerPrefs.GetInt("up" + (int)UpgradeType.NbBomb, 0);
+		nbLife = 2 + PlayerPrefs.GetInt("up" + (int)UpgradeType.NbLife, 0);
 		//end
 		
 		time = 0.0f;
@@ -409,7 +409,7 @@ public class GameManagerScript : MonoBehaviour
 			for (int i = 0; i < 6; i++)
 				listLevelShoot[i] = -1;
 			
-			listLevelShoot[0] = 0;
+			listLevelShoot[(int)BonusScript.BonusType.Fire] = 0;
 		}
 		else
 		{
@@ -426,8 +426,8 @@ public class GameManagerScript : MonoBehaviour
 					shootChanged = true;
 			}
 			
-			if (shootChanged == false && listLevelShoot[0] < 0)
-				listLevelShoot[0] = 0;
+			if (shootChanged == false && listLevelShoot[(int)BonusScript.BonusType.Fire] < 0)
+				listLevelShoot[(int)BonusScript.BonusType.Fire] = 0;
 		}
 		
 		starShip = Instantiate(pfStarShip, new Vector3(Screen.width / 2, -50.0f * ConfigManager.Instance.MulScale.y, -2.0f), Quaternion.identity) as GameObject;

@@ -109,10 +109,10 @@ public class ManagerScript : MonoBehaviour {
 			nbAchievementsunlocked++;
 			if(nbAchievementsunlocked >= 18)
 			{
-				PluginScript.Instance.submitAchievement(18, 100);
-				PlayerPrefs.SetInt("ach"+18, 1);
-				PluginScript.Instance.saveIntForCloud("ach"+18, 1);
-				listAchievementsUnlocked[18] = true;
+				PluginScript.Instance.submitAchievement((int)AchievementType.AllSuccess, 100);
+				PlayerPrefs.SetInt("ach"+(int)AchievementType.AllSuccess, 1);
+				PluginScript.Instance.saveIntForCloud("ach"+(int)AchievementType.AllSuccess, 1);
+				listAchievementsUnlocked[(int)AchievementType.AllSuccess] = true;
 				nbAchievementsunlocked++;
 			}
 			PlayerPrefs.Save();

@@ -31,7 +31,7 @@ public class ShieldScript : MonoBehaviour
 	public void activeShield ()
 	{
 		shipInfo = prefabShipInfo.GetComponent<ShipInfoScript>();
-		lifeMax = shipInfo.lifeShield * GameManagerScript.Instance.listRatioUp.shield[GameManagerScript.Instance.levelUp[2]];
+		lifeMax = shipInfo.lifeShield * GameManagerScript.Instance.listRatioUp.shield[GameManagerScript.Instance.levelUp[(int)UpgradeType.Shield]];
 		life = lifeMax;
 		
 		alpha = 0.0f;
@@ -57,7 +57,7 @@ public class ShieldScript : MonoBehaviour
 	
 	public void reset ()
 	{
-		lifeMax = shipInfo.lifeShield * GameManagerScript.Instance.listRatioUp.shield[GameManagerScript.Instance.levelUp[2]];
+		lifeMax = shipInfo.lifeShield * GameManagerScript.Instance.listRatioUp.shield[GameManagerScript.Instance.levelUp[(int)UpgradeType.Shield]];
 		life = lifeMax;
 		hs.setEnergyShield(1.0f);
 	}

@@ -89,7 +89,7 @@ public class ShipScript : MonoBehaviour
 		anim = GetComponent<tk2dAnimatedSprite>();
 		shipInfo = prefabShipInfo.GetComponent<ShipInfoScript>();
 		
-		lifeMax = shipInfo.life * GameManagerScript.Instance.listRatioUp.life[GameManagerScript.Instance.levelUp[4]];
+		lifeMax = shipInfo.life * GameManagerScript.Instance.listRatioUp.life[GameManagerScript.Instance.levelUp[(int)UpgradeType.Life]];
 		life = lifeMax;
 		
 		GameObject hud = GameObject.FindGameObjectWithTag("HUD");
@@ -271,16 +271,16 @@ public class ShipScript : MonoBehaviour
 				TypeShootShip tss = null;
 				if (i < 4) {
 					switch (i) {
-					case 1:
+					case (int)BonusScript.BonusType.Arc:
 						tss = shipInfo.listArcShoot[GameManagerScript.Instance.listLevelShoot[i]];
 						break;
-					case 0:
+					case (int)BonusScript.BonusType.Fire:
 						tss = shipInfo.listFireShoot[GameManagerScript.Instance.listLevelShoot[i]];
 						break;
-					case 2 :
+					case (int)BonusScript.BonusType.Missile:
 						tss = shipInfo.listMissileShoot[GameManagerScript.Instance.listLevelShoot[i]];
 						break;
-					case 3:
+					case (int)BonusScript.BonusType.BigLaser:
 						tss = shipInfo.listBigLaserShoot[GameManagerScript.Instance.listLevelShoot[i]];
 						isBigLaser = true;
 						break;
@@ -338,7 +338,7 @@ public class ShipScript : MonoBehaviour
 	public void damagePlayer (float damage)
 	{
 	    SoundManager.Instance.vibrate();
-		life -= damage * GameManagerScript.Instance.listRatioUp.defense[GameManagerScript.Instance.levelUp[5]];
+		life -= damage * GameManagerScript.Instance.listRatioUp.defense[GameManagerScript.Instance.levelUp[(int)UpgradeType.Defense]];
 		if (life < 0) {
 			life = 0;
 		}
@@ -434,8 +434,8 @@ public class ShipScript : MonoBehaviour
 						GameManagerScript.Instance.listLevelShoot[slot] = shipInfo.listArcShoot.Count - 1;
 					}
 					
-					GameManagerScript.Instance.listLevelShoot[0] = -1;
-					GameManagerScript.Instance.listLevelShoot[3] = -1;
+					GameManagerScript.Instance.listLevelShoot[(int)BonusScript.BonusType.Fire] = -1;
+					GameManagerScript.Instance.listLevelShoot[(int)BonusScript.BonusType.BigLaser] = -1;
 					bigLaser.SetActiveRecursively(false);
 					
 					hs.setHudShoot(bs.type, GameManagerScript.Instance.listLevelShoot[slot]);
@@ -451,8 +451,8 @@ public class ShipScript : MonoBehaviour
 						GameManagerScript.Instance.listLevelShoot[slot] = shipInfo.listFireShoot.Count - 1;
 					}
 					
-					GameManagerScript.Instance.listLevelShoot[1] = -1;
-					GameManagerScript.Instance.listLevelShoot[3] = -1;
+					GameManagerScript.Instance.listLevelShoot[(int)BonusScript.BonusType.Arc] = -1;
+					GameManagerScript.Instance.listLevelShoot[(int)BonusScript.BonusType.BigLaser] = -1;
 					bigLaser.SetActiveRecursively(false);
 					
 					hs.setHudShoot(bs.type, GameManagerScript.Instance.listLevelShoot[slot]);
@@ -472,8 +472,8 @@ public class ShipScript : MonoBehaviour
 					}
 					
 					
-					GameManagerScript.Instance.listLevelShoot[1] = -1;
-					GameManagerScript.Instance.listLevelShoot[0] = -1;
+					GameManagerScript.Instance.listLevelShoot[(int)BonusScript.BonusType.Arc] = -1;
+					GameManagerScript.Instance.listLevelShoot[(int)BonusScript.BonusType.Fire] = -1;
 					changeBigLaser = true;
 					
 					hs.setHudShoot(bs.type, GameManagerScript.Instance.listLevelShoot[slot]);
