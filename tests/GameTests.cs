@@ -258,7 +258,7 @@ public class GameDamageTests
 		Play.NoErrors();
 	}
 
-	// Mend: the first ship's shield breaks once its bar is empty (HudScript runs before ShieldScript)
+	// The first ship's shield breaks once its bar is empty (HudScript runs before ShieldScript)
 	[Fact]
 	public void TheShipIsInvincibleAtFirstAndItsShieldAbsorbsTheHitsUntilItBreaks()
 	{
@@ -282,7 +282,7 @@ public class GameDamageTests
 		Play.NoErrors();
 	}
 
-	// Mend: an enemy beam wears the shield, without a LaserScript to throw on, and spares the hull
+	// An enemy beam wears the shield, without a LaserScript to throw on, and spares the hull
 	[Fact]
 	public void AnEnemyBeamWearsTheShieldAndSparesTheHull()
 	{
@@ -313,7 +313,7 @@ public class GameDamageTests
 		Play.NoErrors();
 	}
 
-	// Mend: the Defense upgrade (up5) reduces the damage of a hit, not the Attack upgrade (up9)
+	// The Defense upgrade (up5) reduces the damage of a hit, not the Attack upgrade (up9)
 	[Fact]
 	public void TheDefenseUpgradeAndNotTheAttackOneReducesTheDamageOfAHit()
 	{
@@ -521,7 +521,7 @@ public class GameEndTests
 		Play.NoErrors();
 	}
 
-	// Mend: the TimePlayed achievement comes once the saved total crosses 20 hours
+	// The TimePlayed achievement comes once the saved total crosses 20 hours
 	[Fact]
 	public void TwentyHoursPlayedUnlockTheTimePlayedAchievement()
 	{

@@ -34,7 +34,6 @@ public class MenuTests
 
 	static int Previews => Object.FindObjectsOfType(typeof(TutoFireScript)).Length;
 
-	// Job 1
 	[Fact]
 	public void MainMenuOpensWithSurvivalLockedBeforeTheFirstWin()
 	{
@@ -53,7 +52,6 @@ public class MenuTests
 		Play.NoErrors();
 	}
 
-	// Job 2
 	[Fact]
 	public void OptionsTogglesAreSavedAndMoveTargetShowsItsTutorial()
 	{
@@ -82,7 +80,6 @@ public class MenuTests
 		Play.NoErrors();
 	}
 
-	// Job 3
 	[Fact]
 	public void MainMenuLinksReachThePluginAndBackAsksToQuit()
 	{
@@ -111,7 +108,6 @@ public class MenuTests
 		Play.NoErrors();
 	}
 
-	// Job 4
 	[Fact]
 	public void EvolutionStartsLevelOneFirstThenOpensUpgradesAndSurvivalStartsOnceUnlocked()
 	{
@@ -140,7 +136,6 @@ public class MenuTests
 		Play.NoErrors();
 	}
 
-	// Job 5
 	[Fact]
 	public void BuyingAnUpgradeSpendsStarsRaisesItsLevelAndSavesToTheCloud()
 	{
@@ -168,7 +163,7 @@ public class MenuTests
 	}
 
 	// After a buy, tapping the upgrade now out of reach must leave the menu usable
-	// (fails until UpgradeMenuScript.onPopup disables the upgrades it greys, as enableBtn does)
+	// (UpgradeMenuScript.onPopup disables the upgrades it greys, as enableBtn does)
 	[Fact]
 	public void AnUpgradeOutOfReachAfterABuyDoesNotFreezeTheMenu()
 	{
@@ -183,7 +178,6 @@ public class MenuTests
 		Play.NoErrors();
 	}
 
-	// Job 6
 	[Fact]
 	public void LevelSelectShowsStarsLocksAndDifficultiesAndLaunchesTheChoice()
 	{
@@ -239,7 +233,6 @@ public class MenuTests
 		Play.NoErrors();
 	}
 
-	// Job 7
 	[Fact]
 	public void StoreShowsPacksAndAddsStarsOnlyForAPaidPurchase()
 	{
@@ -265,7 +258,7 @@ public class MenuTests
 		Play.NoErrors();
 	}
 
-	// Mend A: SelectLevelScript.Start reads levelMax, which a menu loaded again (no cloud answer) relies on
+	// SelectLevelScript.Start reads levelMax, which a menu loaded again (no cloud answer) relies on
 	[Fact]
 	public void BackFromAGameANewPlayerStillSeesLevelTwoLocked()
 	{
@@ -284,7 +277,7 @@ public class MenuTests
 		Play.NoErrors();
 	}
 
-	// Mend B: the cloud refresh no longer adds onUpgrade to the upgrade buttons again
+	// The cloud refresh does not add onUpgrade to the upgrade buttons again
 	[Fact]
 	public void AfterTheCloudRefreshOneTapMakesOnePreviewAndClosingLeavesNone()
 	{

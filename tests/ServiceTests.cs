@@ -4,7 +4,7 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
-// The service and effect jobs: loading screen, cloud save, translation, sound, app of the day,
+// The services and effects: loading screen, cloud save, translation, sound, app of the day,
 // reminders and the visual effects, driven through the host's scenes, taps and frames.
 
 public class ServiceLoadingTests
