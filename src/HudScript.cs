@@ -174,12 +174,12 @@ public class HudScript : MonoBehaviour {
     }
 
     Color linearColor(Color begin, Color end, float t) {
-        Color tmp = new Color();
-        tmp.r = end.r * t + begin.r * (1 - t);
-        tmp.g = end.g * t + begin.g * (1 - t);
-        tmp.b = end.b * t + begin.b * (1 - t);
-        tmp.a = end.a * t + begin.a * (1 - t);
-        return tmp;
+        Color color = new Color();
+        color.r = end.r * t + begin.r * (1 - t);
+        color.g = end.g * t + begin.g * (1 - t);
+        color.b = end.b * t + begin.b * (1 - t);
+        color.a = end.a * t + begin.a * (1 - t);
+        return color;
     }
 
     public void setEnergy(float percent) {
